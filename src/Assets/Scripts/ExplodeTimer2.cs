@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class ExplodeTimer2 : MonoBehaviour
+{
+	public void Main()
+	{
+	}
+}

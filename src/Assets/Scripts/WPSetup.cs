@@ -1,0 +1,143 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class WPSetup : MonoBehaviour
+{
+    public static UnityScript.Lang.Array waypoints = new UnityScript.Lang.Array();
+    public static UnityScript.Lang.Array pConnected = new UnityScript.Lang.Array();
+
+    public WPSetup()
+    {
+        this.icon = "s3.png";
+        this.yPos = 10f;
+        this.connected = new UnityScript.Lang.Array();
+        this.mask = -1;
+        this.randomiseAroundCenter = false;
+        this.randomOffset = 3f;
+        this.isTurretWP = true;
+    }
+
+    [ContextMenu("Update WP Position")]
+    public void UpdateWaypoints()
+    {
+        this.PositionWaypoint();
+    }
+
+    public void OnDrawGizmos()
+    {
+        if (!this.randomiseAroundCenter)
+        {
+            if (this.isTurretWP)
+            {
+                this.icon = "nonRandomPos.png";
+            }
+            else
+            {
+                this.icon = "nonRandomBonusPos.png";
+            }
+        }
+        else if (this.isTurretWP)
+        {
+            this.icon = "randomPos.png";
+        }
+        else
+        {
+            this.icon = "randomBonusPos.png";
+        }
+        Gizmos.DrawIcon(this.transform.localPosition, this.icon);
+    }
+
+    public void PositionWaypoint()
+    {
+        if (Physics.Raycast(this.transform.position, Vector3.down, out this.hit))
+        {
+            this.transform.position = new Vector3(this.hit.point.x, this.hit.point.y + this.yPos, this.hit.point.z);
+        }
+    }
+
+    public void GenerateWaypointPosition()
+    {
+        if (this.randomiseAroundCenter)
+        {
+            this.transform.localPosition = this.RandomPlayerPlacement(this.transform.localPosition);
+            if (this.isTurretWP)
+            {
+                this.transform.localRotation = Quaternion.identity;
+            }
+            else
+            {
+                this.transform.localRotation = Quaternion.FromToRotation(Vector3.up, this.hit.normal);
+            }
+            float num = this.RandomHeading();
+            Vector3 localEulerAngles = this.transform.localEulerAngles;
+            localEulerAngles.y = num;
+            this.transform.localEulerAngles = localEulerAngles;
+        }
+        else if (Physics.Raycast(this.transform.localPosition, Vector3.down, out this.hit))
+        {
+            this.transform.localPosition = new Vector3(this.hit.point.x, this.hit.point.y + this.yPos, this.hit.point.z);
+            if (this.isTurretWP)
+            {
+                this.transform.localRotation = Quaternion.identity;
+            }
+            else
+            {
+                this.transform.localRotation = Quaternion.FromToRotation(Vector3.up, this.hit.normal);
+            }
+            float num2 = this.RandomHeading();
+            Vector3 localAngles = this.transform.localEulerAngles;
+            localAngles.y = num2;
+            this.transform.localEulerAngles = localAngles;
+        }
+    }
+
+    public Vector3 RandomPlayerPlacement(Vector3 zone)
+    {
+        string str = " ";
+        float num = 0f;
+        float num2 = 0f;
+        Vector3 vector = new Vector3();
+        int num3 = 0;
+        while ((str != "terrain") && (num3 <= 100))
+        {
+            vector = zone;
+            num3++;
+            if (this.randomOffset > 0f)
+            {
+                num = UnityEngine.Random.Range((float) (this.randomOffset * -1f), (float) this.randomOffset);
+                num2 = UnityEngine.Random.Range((float) (this.randomOffset * -1f), (float) this.randomOffset);
+            }
+            vector.x += num;
+            vector.z += num2;
+            if (Physics.Raycast(vector, Vector3.down, out this.hit, this.yPos * 2f))
+            {
+                str = this.hit.collider.tag;
+            }
+        }
+        if (num3 >= 100)
+        {
+            return zone;
+        }
+        return new Vector3(this.hit.point.x, this.hit.point.y + this.yPos, this.hit.point.z);
+    }
+
+    public float RandomHeading()
+    {
+        float num = (float) UnityEngine.Random.Range(0, 360);
+        return num;
+    }
+
+    public void Main()
+    {
+    }
+
+    public string icon;
+    public float yPos;
+    public UnityScript.Lang.Array connected;
+    public LayerMask mask;
+    public bool randomiseAroundCenter;
+    public float randomOffset;
+    public bool isTurretWP;
+    private RaycastHit hit;
+}

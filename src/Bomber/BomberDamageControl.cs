@@ -1,0 +1,149 @@
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class BomberDamageControl : MonoBehaviour
+{
+    public Transform explosion;
+
+    public BomberLogic brains;
+
+    private float explosionRadius;
+
+    private float explosionDamage;
+
+    private string meTag;
+
+    private Collider hit;
+
+    private float hitPoints;
+
+    private PlayerDamageControl enemyArmourer;
+
+    private CPUDamageControl enemyArmourerCPU;
+
+    private UnityScript.Lang.Array myNames;
+
+    // Methods
+    public BomberDamageControl()
+    {
+        this.explosionRadius = 120f;
+        this.explosionDamage = 100f;
+        this.myNames = (UnityScript.Lang.Array)(System.Array)new string[]
+        {
+            string.Empty,
+            string.Empty
+        };
+    }
+
+    public void Start()
+    {
+        this.myNames[0] = "shockwave";
+        this.myNames[1] = "shockwave";
+    }
+
+    public void ApplyingDamage(int d, UnityScript.Lang.Array shooterNames, bool directHit)
+    {
+        if ((bool)this.networkView)
+        {
+            this.networkView.RPC("ApplyDamage", RPCMode.All, new object[0]);
+        }
+    }
+
+    public void ApplyingDamageDumb(int d, UnityScript.Lang.Array shooterNames)
+    {
+        if ((bool)this.networkView)
+        {
+            this.networkView.RPC("ApplyDamage", RPCMode.All, new object[0]);
+        }
+    }
+
+    [RPC]
+    public void ApplyDamage()
+    {
+        if (this.networkView.isMine)
+        {
+            if ((bool)this.networkView)
+            {
+                this.networkView.RPC("CreateExplosion", RPCMode.All, new object[]
+                {
+                    this.transform.position,
+                    this.transform.rotation
+                });
+            }
+            if ((bool)this.brains)
+            {
+                this.brains.DestroyThisBomberNow();
+            }
+        }
+    }
+
+    [RPC]
+    public void CreateExplosion(Vector3 pos, Quaternion rot)
+    {
+        if (Game.inst.pbsSmokeAndFire && (bool)this.explosion)
+        {
+            UnityEngine.Object.Instantiate(this.explosion, pos, rot);
+            Collider[] array = Physics.OverlapSphere(pos, this.explosionRadius);
+            Vector3 closestPoint = default(Vector3);
+            float distance = default(float);
+            int difficulty = Game.inst.pprefsGameDifficulty;
+            if (difficulty == 0)
+            {
+                this.explosionDamage = 40f;
+            }
+            else if (difficulty == 1)
+            {
+                this.explosionDamage = 60f;
+            }
+            else if (difficulty == 2)
+            {
+                this.explosionDamage = 80f;
+            }
+            else if (difficulty == 3)
+            {
+                this.explosionDamage = 100f;
+            }
+            else
+            {
+                this.explosionDamage = 60f;
+            }
+            for (int i = 0; i < ((System.Array)array).Length; i = checked(i + 1))
+            {
+                this.meTag = array[i].transform.tag;
+                if ((this.meTag == "Player" || this.meTag == "CPU" || this.meTag == "Me"))
+                {
+                    closestPoint = array[i].ClosestPointOnBounds(pos);
+                    distance = Vector3.Distance(closestPoint, pos);
+                    this.hitPoints = 1f - Mathf.Clamp01(distance / this.explosionRadius);
+                    this.hitPoints *= this.explosionDamage;
+                    this.hitPoints = Mathf.Round(this.hitPoints);
+                    if ((this.meTag == "Player" || this.meTag == "Me"))
+                    {
+                        this.enemyArmourer = (PlayerDamageControl)array[i].gameObject.GetComponent(typeof(PlayerDamageControl));
+                        if ((bool)this.enemyArmourer)
+                        {
+                            this.enemyArmourer.ApplyingDamageDumb(checked((int)Mathf.Round((float)this.hitPoints)), this.myNames);
+                        }
+                    }
+                    else if (this.meTag == "CPU")
+                    {
+                        this.enemyArmourerCPU = (CPUDamageControl)array[i].gameObject.GetComponent(typeof(CPUDamageControl));
+                        if ((bool)this.enemyArmourerCPU)
+                        {
+                            this.enemyArmourerCPU.ApplyingDamageDumb(checked((int)Mathf.Round((float)this.hitPoints)), this.myNames);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    public void Main()
+    {
+    }
+}

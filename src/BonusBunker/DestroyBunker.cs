@@ -1,0 +1,28 @@
+using Boo.Lang;
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class DestroyBunker : MonoBehaviour
+{
+    public BonusBunkerLogic brain;
+
+    // Methods
+    public DestroyBunker()
+    {
+    }
+
+    public void ApplyingDamage(int damage, UnityScript.Lang.Array kn, bool directHit)
+    {
+        if ((bool)brain)
+        {
+            brain.BeenHit();
+        }
+    }
+
+    public void Main()
+    {
+    }
+}

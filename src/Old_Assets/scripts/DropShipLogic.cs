@@ -1,0 +1,225 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class DropShipLogic : MonoBehaviour
+{
+	public  Vector3 dropTo;
+	public  Vector3 dropFrom;
+	public  int yOffset;
+	public  Transform cpuPrefab1;
+	public  Transform cpuPrefab2;
+	public  Transform cpuPrefab3;
+	public  Transform cpuPrefab4;
+	public  float dropshipGroundOffset;
+	public  Vector3 flyTo;
+	public  DropShipSphereLogic energySphereBrain;
+	public  Transform sp;
+	
+	public DropShipLogic()
+	{
+		dropshipGroundOffset = (float)1.500000f;
+	}
+	
+	public  virtual void Awake()
+	{
+	}
+	
+	public  virtual IEnumerator Start()
+	{
+		if ( (bool)audio && Game.inst.pbsCanSFX ) audio.Play();
+		while( Vector3.Distance(flyTo, transform.position) > 0.07f )
+		{
+			transform.position = Vector3.Lerp(transform.position, flyTo, Time.deltaTime * 1);
+			yield return (Coroutine)null;
+		}
+		dropFrom = (Vector3)transform.position;
+		yield return StartCoroutine(GetDropTo());
+		StartCoroutine(Drop());
+		yield break;
+	}
+	
+	public  virtual IEnumerator Drop()
+	{
+		float descendSpeed = (float)0.001f;
+		sp = (Transform)transform.Find("Sphere");
+		yield return new WaitForSeconds((float)Random.Range((int)2, (int)6));
+		while( Vector3.Distance(dropTo, transform.position) > dropshipGroundOffset )
+		{
+			transform.position = Vector3.Lerp(transform.position, dropTo, Time.deltaTime * 1);
+			yield return null;
+		}
+		while( Vector3.Distance(dropTo, sp.position) > 0.07f )
+		{
+			sp.position = Vector3.Lerp(sp.position, dropTo, Time.deltaTime * 1);
+			yield return null;
+		}
+		Game.inst.dropShipSent = true;
+		SpawnNewTurret();
+		while( Vector3.Distance(dropFrom, transform.position) > 1 )
+		{
+			transform.position = Vector3.Lerp(transform.position, dropFrom, Time.deltaTime * descendSpeed);
+			descendSpeed += 0.0012f;
+			yield return null;
+		}
+		for ( int i = (int)0; i < (int)10; i++ )
+		{
+			float scaleX = transform.localScale.x - 0.05f;
+			Vector3 scale = transform.localScale;
+			scale.x = scaleX;
+			transform.localScale = scale;
+			float scaleY = transform.localScale.y - 0.05f;
+			scale = transform.localScale;
+			scale.y = scaleY;
+			transform.localScale = scale;
+			float scaleZ = transform.localScale.z - 0.05f;
+			scale = transform.localScale;
+			scale.z = scaleZ;
+			transform.localScale = scale;
+			yield return null;
+		}
+		Game.inst.dropShipSent = false;
+		Network.Destroy(gameObject);
+		yield break;
+	}
+	
+	public  virtual IEnumerator GetDropTo()
+	{
+		int xo = (int)0;
+		int zo = (int)0;
+		int b = (int)0;
+		RaycastHit hit = default(RaycastHit);
+		int xx = (int)0;
+		int yy = (int)0;
+		int dir = (int)0;
+		int tryNum = (int)1;
+		bool foundOne = false;
+		Vector3 normDown = (Vector3)transform.TransformDirection(Vector3.up);
+		int hitAngle = (int)90;
+		Vector3 way = default(Vector3);
+		if ( Game.inst.levels[Game.inst.pprefsWhichLevel].IndexOf("Monoliths") != -1 )
+		{
+			xo = (int)0;
+			zo = (int)0;
+		}
+		else
+		{
+			if ( Game.inst.levels[Game.inst.pprefsWhichLevel].IndexOf("Ring") != -1 )
+			{
+				xo = (int)0;
+				zo = (int)0;
+			}
+			else
+			{
+				if ( Game.inst.levels[Game.inst.pprefsWhichLevel].IndexOf("Lava") != -1 )
+				{
+					xo = (int)Random.Range((int)-5, (int)5);
+					zo = (int)Random.Range((int)-5, (int)5);
+				}
+				else
+				{
+					xo = (int)Random.Range((int)-12, (int)12);
+					zo = (int)Random.Range((int)-12, (int)12);
+				}
+			}
+		}
+		way = (Vector3)new Vector3(dropFrom.x + xo, dropFrom.y, dropFrom.z + zo);
+		while( !foundOne )
+		{
+			yield return null;
+			if ( Physics.Raycast(way, Vector3.down, out hit) )
+			{
+				hitAngle = (int)Vector3.Angle(hit.normal, normDown);
+				if ( hitAngle < 33 && hit.transform.tag.IndexOf("terrain") != -1 )
+				{
+					foundOne = true;
+				}
+				else
+				{
+					tryNum++;
+					dir = (int)Random.Range((int)1, (int)10);
+					xx = (int)Random.Range((int)1, (int)10);
+					if ( xx < 6 )
+					{
+						if ( dir < 6 )
+						{
+							b -= 2;
+						}
+						else
+						{
+							yy -= 2;
+						}
+					}
+					else
+					{
+						if ( dir < 6 )
+						{
+							b += 2;
+						}
+						else
+						{
+							yy += 2;
+						}
+					}
+					way = (Vector3)new Vector3(dropFrom.x + b, dropFrom.y, dropFrom.z + yy);
+				}
+			}
+		}
+		dropTo = (Vector3)hit.point;
+		if ( dropTo == Vector3.zero )
+		{
+			Vector3 tmp = (Vector3)dropFrom;
+			tmp.y = tmp.y - yOffset;
+			dropTo = (Vector3)tmp;
+		}
+		yield break;
+	}
+	
+	public  virtual void SpawnNewTurret()
+	{
+		int rand = (int)Random.Range((int)1, (int)5);
+		Transform CPUPrefab = (Transform)null;
+		Transform NewCPU = (Transform)null;
+		switch ( rand )
+		{
+			case 1:
+			{
+				CPUPrefab = (Transform)cpuPrefab1;
+				break;
+			}
+			case 2:
+			{
+				CPUPrefab = (Transform)cpuPrefab2;
+				break;
+			}
+			case 3:
+			{
+				CPUPrefab = (Transform)cpuPrefab3;
+				break;
+			}
+			case 4:
+			{
+				CPUPrefab = (Transform)cpuPrefab4;
+				break;
+			}
+			default:
+			{
+				CPUPrefab = (Transform)cpuPrefab2;
+				break;
+			}
+		}
+		NewCPU = (Transform)(Network.Instantiate(CPUPrefab, dropTo, (Quaternion)transform.rotation, (int)0) as Transform);
+		NewCPU.name = (string)"DSCPU";
+		Network.Destroy(sp.gameObject);
+	}
+	
+	public  virtual void DestroyThisDropshipNow()
+	{
+		Game.inst.dropShipSent = false;
+		Network.Destroy(gameObject);
+	}
+	
+	public virtual void Main()
+	{
+	}
+}

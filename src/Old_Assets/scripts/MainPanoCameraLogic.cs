@@ -1,0 +1,218 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class MainPanoCameraLogic : MonoBehaviour
+{
+	public  Camera sideCam;
+	public  SideCameraLogic sideCamLogic;
+	public  Transform trackingPosition;
+	public  Transform lastTrackingPosition;
+	public  PlayerMainLogic myTurretsBrain;
+	public  Transform overviewCam;
+	public  Vector3 noTurretPos;
+	public  Quaternion noTurretRot;
+	public  float timeAtStart;
+	public  Transform startPos;
+	public  float trackSpeed;
+	public  bool following;
+	public  float sharpness;
+	public  float flytime;
+	private  Vector3 localPos;
+	private  float pauseDelay;
+	private  object act_sharpness;
+	public  float startingWobbleDistance;
+	public  float distanceDecrease;
+	public  float wobbleSpeed;
+	public  int numberOfWobbles;
+	public  float tiltAmplifier;
+	private  bool isHit;
+	private  float hitTime;
+	private  float tiltHitTime;
+	private  float originalPosition;
+	private  float originalTilt;
+	private  float wobbleDistance;
+	private  int wobbleNumber;
+	
+	public MainPanoCameraLogic()
+	{
+		following = false;
+		sharpness = (float)10f;
+		flytime = (float)0f;
+		pauseDelay = (float)0.800000f;
+		startingWobbleDistance = (float)0.800000f;
+		distanceDecrease = (float)0.500000f;
+		wobbleSpeed = (float)55;
+		numberOfWobbles = (int)3;
+		tiltAmplifier = (float)1.800000f;
+		isHit = false;
+		hitTime = (float)0;
+		tiltHitTime = (float)0;
+		originalPosition = (float)0;
+		originalTilt = (float)0;
+		wobbleDistance = (float)0;
+		wobbleNumber = (int)0;
+	}
+	
+	public  virtual void FixedUpdate()
+	{
+		if ( !Game.inst.animateCamera )
+		{
+			if ( (bool)trackingPosition )
+			{
+				transform.position = trackingPosition.position;
+				transform.rotation = trackingPosition.rotation;
+			}
+		}
+		else
+		{
+			if ( Game.inst.missileCamFollow )
+			{
+				if ( (bool)trackingPosition )
+				{
+					transform.Translate((trackingPosition.position - startPos.position) * trackSpeed * Time.deltaTime);
+					transform.rotation = Quaternion.Lerp(startPos.rotation, trackingPosition.rotation, Time.deltaTime * trackSpeed);
+				}
+				float val = transform.position.y * 1f;
+				Vector3 camPos = transform.position;
+				camPos.y = val;
+				transform.position = camPos;
+			}
+			else
+			{
+				if ( (bool)trackingPosition )
+				{
+					transform.Translate((trackingPosition.position - startPos.position) * trackSpeed * Time.deltaTime);
+					transform.rotation = Quaternion.Lerp(startPos.rotation, trackingPosition.rotation, Time.deltaTime * trackSpeed);
+				}
+			}
+		}
+		if ( isHit )
+		{
+			float timer = ((Time.time - hitTime) * wobbleSpeed);
+			float tilt = ((Time.time - tiltHitTime) * wobbleSpeed);
+			float val = originalPosition + (Mathf.Sin(timer) * wobbleDistance);
+			Vector3 camLocalPos = transform.localPosition;
+			camLocalPos.y = val;
+			transform.localPosition = camLocalPos;
+			float val2 = originalTilt + (Mathf.Sin(tilt / (int)(numberOfWobbles * 2)) * tiltAmplifier);
+			Vector3 camAngles = transform.eulerAngles;
+			camAngles.z = val2;
+			transform.eulerAngles = camAngles;
+			if ( timer > Mathf.PI*2 )
+			{
+				hitTime = Time.time;
+				wobbleDistance *= distanceDecrease;
+				wobbleNumber--;
+				if ( wobbleNumber == 0 )
+				{
+					isHit = false;
+					float val3 = originalPosition;
+					Vector3 resetPos = transform.localPosition;
+					resetPos.y = val3;
+					transform.localPosition = resetPos;
+					float val4 = originalTilt;
+					Vector3 resetAngles = transform.eulerAngles;
+					resetAngles.z = val4;
+					transform.eulerAngles = resetAngles;
+				}
+			}
+		}
+	}
+	
+	public  virtual void StartAnimatedCameraMove(Transform finishSpot)
+	{
+		trackSpeed = (float)2f;
+		lastTrackingPosition = trackingPosition;
+		startPos = (Transform)transform;
+		trackingPosition = finishSpot;
+	}
+	
+	public  virtual IEnumerator StartMainCamFollow(Transform pos)
+	{
+		isHit = false;
+		myTurretsBrain.camAtBarrel = false;
+		trackSpeed = (float)10f;
+		lastTrackingPosition = trackingPosition;
+		yield return new WaitForSeconds((float)0.200000f);
+		if ( pos )
+		{
+			localPos = (Vector3)pos.transform.InverseTransformPoint(transform.position);
+			trackingPosition = pos;
+			startPos = (Transform)transform;
+		}
+		yield break;
+	}
+	
+	public  virtual void StartSideCamFollow(Transform pos)
+	{
+		sideCamLogic.StartAnimatedCameraMove((float)10f, pos);
+	}
+	
+	public  virtual void StoreDeadTurretPos(Transform pos)
+	{
+		noTurretPos = (Vector3)pos.position;
+		noTurretRot = (Quaternion)pos.rotation;
+	}
+	
+	public  virtual IEnumerator ReturnToTurretPos()
+	{
+		trackSpeed = (float)2f;
+		if ( Game.inst.pprefsShowHit && !Game.inst.selfDestructShell )
+		{
+			yield return new WaitForSeconds((float)pauseDelay);
+		}
+		if ( Game.inst.selfDestructShell )
+		{
+			Game.inst.selfDestructShell = false;
+		}
+		if ( (bool)myTurretsBrain )
+		{
+			myTurretsBrain.ResetInCameraGfx();
+			trackingPosition = (Transform)lastTrackingPosition;
+		}
+		myTurretsBrain.SetShite();
+		myTurretsBrain.camAtBarrel = true;
+		Game.inst.projectileInFlight = false;
+		yield break;
+	}
+	
+	public  virtual void SetHit()
+	{
+		isHit = true;
+		hitTime = (float)Time.time;
+		tiltHitTime = (float)Time.time;
+		originalPosition = (float)transform.localPosition.y;
+		originalTilt = (float)transform.eulerAngles.z;
+		wobbleNumber = (int)numberOfWobbles;
+		wobbleDistance = (float)startingWobbleDistance;
+	}
+	
+	public  virtual void SetSideCamPos(Transform pos)
+	{
+		sideCam.transform.position = (Vector3)pos.position;
+	}
+	
+	public  virtual IEnumerator SetOverviewCam()
+	{
+		trackingPosition = (Transform)overviewCam;
+		Game.inst.animateCamera = true;
+		camera.enabled = true;
+		if ( (bool)sideCam )
+		{
+			Destroy(sideCam.gameObject);
+		}
+		GameObject smudge = GameObject.FindWithTag("cameraSmudge");
+		smudge.guiTexture.enabled = false;
+		yield return new WaitForSeconds((int)5);
+		gameObject.AddComponent(typeof(MouseOrbit));
+		MouseOrbit cameraMouseOrbit = (MouseOrbit)gameObject.GetComponent(typeof(MouseOrbit));
+		cameraMouseOrbit.target = (Transform)overviewCam;
+		Destroy(this);
+		yield break;
+	}
+	
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SideCameraLogic : MonoBehaviour
+{
+	
+	public  Transform trackingPosition;
+	public  Transform lastTrackingPosition;
+	public  Transform startPos;
+	public  float trackSpeed;
+	public  bool startFollow;
+	
+	public SideCameraLogic()
+	{
+		startFollow = false;
+	}
+	
+	public  virtual void FixedUpdate()
+	{
+		if ( (bool)trackingPosition && startFollow )
+		{
+			transform.Translate((trackingPosition.position - startPos.position) * trackSpeed * Time.deltaTime);
+			transform.rotation = Quaternion.Lerp(startPos.rotation, trackingPosition.rotation, Time.deltaTime * trackSpeed);
+		}
+	}
+	
+	public  virtual void StartAnimatedCameraMove(float trackSpd, Transform p1)
+	{
+		camera.enabled = true;
+		trackSpeed = (float)trackSpd;
+		lastTrackingPosition = (Transform)transform;
+		startPos = (Transform)transform;
+		trackingPosition = (Transform)p1;
+		startFollow = true;
+	}
+	
+	public virtual void Main()
+	{
+	}
+}
