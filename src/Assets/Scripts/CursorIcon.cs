@@ -54,3 +54,5 @@ public class CursorIcon : MonoBehaviour
 	{
 	}
 }
+
+public enum Type { X, Y, XandY }

@@ -1,0 +1,101 @@
+// Stand-in for Unity's Time, Input, Screen, Application, Debug and PlayerPrefs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static partial class Time
+	{
+		public static float deltaTime = 0.02f, time, timeScale = 1, realtimeSinceStartup, fixedDeltaTime = 0.02f;
+		public static int frameCount;
+	}
+
+	/// <summary>Input as the host sets it: keys and buttons down this frame, held, up; axes; the mouse.</summary>
+	public static partial class Input
+	{
+		internal static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
+		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		public static Vector3 mousePosition;
+
+		public static bool GetKey(string name) { return held.Contains(name); }
+		public static bool GetKeyDown(string name) { return down.Contains(name); }
+		public static bool GetKeyUp(string name) { return up.Contains(name); }
+		public static bool GetButton(string name) { return held.Contains(name); }
+		public static bool GetButtonDown(string name) { return down.Contains(name); }
+		public static bool GetButtonUp(string name) { return up.Contains(name); }
+		public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
+		public static bool GetMouseButtonDown(int button) { return down.Contains("mouse " + button); }
+		public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
+	}
+
+	public static partial class Screen
+	{
+		public static int width = 1024, height = 768;
+		public static bool showCursor = true, lockCursor;
+	}
+
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsWebPlayer, WindowsEditor, LinuxPlayer }
+
+	public static partial class Application
+	{
+		public static bool runInBackground;
+		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+		public static string loadedLevelName { get { return StandIn.loadedLevel; } }
+		public static void LoadLevel(string name) { StandIn.pendingLevel = name; }
+		public static void OpenURL(string url) { StandIn.Log("OpenURL " + url); }
+		public static void Quit() { StandIn.Log("Quit"); StandIn.quit = true; }
+	}
+
+	public static partial class Debug
+	{
+		public static void Log(object message) { StandIn.Log("Debug.Log: " + message); }
+	}
+
+	/// <summary>A key=value file, path from TW_PREFS, written on each set.</summary>
+	public static partial class PlayerPrefs
+	{
+		static Dictionary<string, string> values;
+		static string Path
+		{
+			get
+			{
+				string p = Environment.GetEnvironmentVariable("TW_PREFS");
+				return string.IsNullOrEmpty(p) ? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TurretWars", "prefs.txt") : p;
+			}
+		}
+		static Dictionary<string, string> Values
+		{
+			get
+			{
+				if (values == null)
+				{
+					values = new Dictionary<string, string>();
+					if (File.Exists(Path))
+						foreach (string line in File.ReadAllLines(Path))
+						{
+							int eq = line.IndexOf('=');
+							if (eq > 0) values[line.Substring(0, eq)] = line.Substring(eq + 1);
+						}
+				}
+				return values;
+			}
+		}
+		/// <summary>Forgets what was read, so the next get reads the file again (TW_PREFS may have changed).</summary>
+		public static void Reload() { values = null; }
+		static void Set(string key, string value)
+		{
+			Values[key] = value;
+			Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(Path)));
+			File.WriteAllLines(Path, Values.Select(p => p.Key + "=" + p.Value.Replace("\n", " ")));
+		}
+		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
+		public static void SetString(string key, string value) { Set(key, value ?? ""); }
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+	}
+}
