@@ -555,7 +555,7 @@ public class Game : MonoBehaviour
 			yield return new WaitForSeconds(1.5f);
 
 			GameObject mainCam = GameObject.FindWithTag("MainCamera");
-			mainCam.GetComponent<MainPanoCameraLogic>().SetOverviewCam();
+			StartCoroutine(mainCam.GetComponent<MainPanoCameraLogic>().SetOverviewCam());
 			playerBrain.SetMyLayerMask("player");
 		}
 

@@ -98,4 +98,40 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 	}
+
+	public static partial class StandIn
+	{
+		/// <summary>A key or button: down this frame, up the next (two frames run).</summary>
+		public static void Press(string name)
+		{
+			Input.down.Add(name); Input.held.Add(name);
+			Step();
+			Input.down.Clear(); Input.held.Remove(name); Input.up.Add(name);
+			Step();
+			Input.up.Clear();
+		}
+		/// <summary>Holds a key or button until Release.</summary>
+		public static void Hold(string name) { Input.held.Add(name); }
+		public static void Release(string name) { Input.held.Remove(name); }
+		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
+
+		/// <summary>OnMouseDown to the collider under the mouse when the left button goes down.</summary>
+		static void MouseDown()
+		{
+			Camera cam = Camera.main;
+			if (!Input.GetMouseButtonDown(0) || cam == null) return;
+			RaycastHit hit;
+			if (Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit)) hit.collider.gameObject.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+		}
+
+		static partial void ResetEngine()
+		{
+			Input.held.Clear(); Input.down.Clear(); Input.up.Clear(); Input.axes.Clear();
+			Physics.ignored.Clear();
+			GUI.BeginFrame(); GUI.EndFrame();
+			if (Network.peerType != NetworkPeerType.Disconnected) Network.Disconnect();
+			Network.isMessageQueueRunning = true;
+			TakeLog();
+		}
+	}
 }

@@ -144,11 +144,23 @@ namespace UnityEngine
 		public static void Disconnect() { Disconnect(200); }
 		public static void Disconnect(int timeout)
 		{
-			if (peerType == NetworkPeerType.Disconnected) return;
+			if (peerType == NetworkPeerType.Disconnected || ending) return;
 			Close();
-			peerType = NetworkPeerType.Disconnected;
-			player = new NetworkPlayer(0, "127.0.0.1", 0);
-			StandIn.SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
+			Ended(NetworkDisconnection.Disconnected);
+		}
+		static bool ending;
+		/// <summary>OnDisconnectedFromServer goes out while peerType still says Server or Client, as in Unity.</summary>
+		internal static void Ended(NetworkDisconnection how)
+		{
+			if (ending) return;
+			ending = true;
+			try { if (peerType != NetworkPeerType.Connecting) StandIn.SendToAll("OnDisconnectedFromServer", how); }
+			finally
+			{
+				ending = false;
+				peerType = NetworkPeerType.Disconnected;
+				player = new NetworkPlayer(0, "127.0.0.1", 0);
+			}
 		}
 
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
@@ -166,10 +178,14 @@ namespace UnityEngine
 			{
 				made = Object.Instantiate(prefab, position, rotation);
 				GameObject go = made as GameObject ?? ((Component)made).gameObject;
-				NetworkView view = go.networkView ?? (NetworkView)StandIn.AddComponent(go, typeof(NetworkView), false);
-				view.id = id;
-				view.group = group;
-				view.ownerPlayer = owner;
+				if (go.networkView == null) StandIn.AddComponent(go, typeof(NetworkView), false);
+				int n = 0;
+				foreach (NetworkView view in go.GetComponentsInChildren(typeof(NetworkView)))
+				{
+					view.id = id + 1000000 * n++;
+					view.group = group;
+					view.ownerPlayer = owner;
+				}
 			});
 			GameObject g = made as GameObject ?? ((Component)made).gameObject;
 			NetworkMessageInfo info = new NetworkMessageInfo { sender = owner, networkView = g.networkView, timestamp = Time.time };

@@ -41,6 +41,7 @@ namespace UnityEngine
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
+			if (type == typeof(GameObject)) return StandIn.ActiveObjects().Cast<Object>().ToArray();
 			return StandIn.ActiveObjects().SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c)).Cast<Object>().ToArray();
 		}
 	}
@@ -49,7 +50,7 @@ namespace UnityEngine
 	{
 		public string tag = "Untagged";
 		public int layer;
-		internal bool activeSelf = true, keep;
+		internal bool activeSelf = true, keep, prefab;
 		internal readonly List<Component> components = new List<Component>();
 		public Transform transform;
 

@@ -155,7 +155,7 @@ namespace UnityEngine
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = -5)
 		{
-			return Cast(origin, direction, out hit, maxDistance, layerMask, c => c.isTrigger);
+			return Cast(origin, direction, out hit, maxDistance, layerMask, null);
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = -5)
 		{

@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
+		internal static readonly List<GameObject> prefabs = new List<GameObject>();
 		static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly HashSet<Component> started = new HashSet<Component>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -39,6 +40,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objects.ToList()) if (!g.transform.root.gameObject.keep) Kill(g);
 			objects.RemoveAll(g => g.destroyed);
+			Network.SceneLoaded();
 			loadedLevel = name;
 			Log("LoadLevel " + name);
 			if (scenes.TryGetValue(name, out Action build)) Build(build);
@@ -74,6 +76,16 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> ActiveObjects() { return objects.Where(g => !g.destroyed && g.activeInHierarchy).ToList(); }
 
+		/// <summary>Makes a hierarchy a prefab: out of the scene, never woken, kept through loads; Instantiate copies it.</summary>
+		public static GameObject Prefab(GameObject go)
+		{
+			if (go.transform.parent == null && !prefabs.Contains(go)) prefabs.Add(go);
+			go.prefab = true;
+			objects.Remove(go);
+			foreach (Transform t in go.transform) Prefab(t.gameObject);
+			return go;
+		}
+
 		// -- components
 		internal static Component AddComponent(GameObject go, Type type, bool wake)
 		{
@@ -89,7 +101,7 @@ namespace UnityEngine
 		}
 		static void Wake(Component c)
 		{
-			if (c.destroyed) return;
+			if (c.destroyed || c.gameObject.prefab) return;
 			Message(c, "Awake", new object[0], false);
 			Message(c, "Main", new object[0], false);
 		}
@@ -169,7 +181,7 @@ namespace UnityEngine
 				bool more;
 				try { more = top.MoveNext(); }
 				catch (Exception e) { Log("Exception in coroutine of " + co.owner.GetType().Name + ": " + e); more = false; co.stack.Clear(); }
-				if (!more) { co.stack.Pop(); continue; }
+				if (!more) { if (co.stack.Count > 0) co.stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator) { co.stack.Push((IEnumerator)y); continue; }
 				if (y is WaitForSeconds) co.waitUntil = Time.time + ((WaitForSeconds)y).seconds;
@@ -321,6 +333,7 @@ namespace UnityEngine
 			foreach (Component c in LiveComponents())
 				if (c is MonoBehaviour && started.Add(c)) Message(c, "Start", new object[0], false);
 			BeforeFrame();
+			MouseDown();
 			Each("FixedUpdate");
 			PhysicsStep();
 			Each("Update");

@@ -42,7 +42,7 @@ public class UserRegistration : MonoBehaviour
 		GUILayout.Space(1);
 		emailAddress = GUILayout.TextField(emailAddress, 50);
 		GUILayout.Space(5);
-		if (GUILayout.Button("Register Game.inst..."))
+		if (GUILayout.Button("Register Game..."))
 		{
 			changeWindow = true;
 		}

@@ -1,0 +1,88 @@
+// The host: does Unity's part. It registers the scene builders, starts a scene, runs frames and reads one command a line.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	static string lastScreen = "";
+
+	public static int Main(string[] args)
+	{
+		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		Scenes.RegisterAll();
+		StandIn.LoadScene(args.Length > 0 ? args[0] : "01MainMenu");
+		StandIn.Step();
+		Print();
+		string line;
+		while (!StandIn.quit && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line == "") continue;
+			if (line == "quit") break;
+			Console.WriteLine("> " + line);
+			if (!Command(line)) Console.WriteLine("unknown command: " + line);
+			Print();
+		}
+		return 0;
+	}
+
+	/// <summary>Runs one command; false when it is not one.</summary>
+	public static bool Command(string line)
+	{
+		string[] w = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		string rest = line.Length > w[0].Length ? line.Substring(w[0].Length).Trim() : "";
+		switch (w[0])
+		{
+			case "show": lastScreen = ""; break;
+			case "click":
+				if (int.TryParse(rest, out int n)) StandIn.Click(n);
+				else if (!StandIn.Click(rest)) { Console.WriteLine("no widget " + rest); return true; }
+				StandIn.Step();
+				StandIn.Step();
+				break;
+			case "type":
+				if (w.Length < 2 || !int.TryParse(w[1], out int t)) return false;
+				StandIn.Click(t, w.Length > 2 ? w[2] : "");
+				StandIn.Step();
+				StandIn.Step();
+				break;
+			case "key":
+			case "button":
+				StandIn.Press(rest);
+				break;
+			case "axis":
+				if (w.Length < 3) return false;
+				string[] v = w[2].Split(' ');
+				StandIn.SetAxis(w[1], float.Parse(v[0], CultureInfo.InvariantCulture));
+				StandIn.Run(v.Length > 1 ? float.Parse(v[1], CultureInfo.InvariantCulture) : 0.02f);
+				StandIn.SetAxis(w[1], 0);
+				break;
+			case "mouse":
+				if (w.Length < 3) return false;
+				Input.mousePosition = new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0);
+				StandIn.Step();
+				break;
+			case "wait":
+				StandIn.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+				break;
+			case "list":
+				foreach (GameObject g in UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Select(x => x.gameObject))
+					Console.WriteLine("  " + g.name + " [" + g.tag + "] " + g.transform.position);
+				break;
+			default: return false;
+		}
+		return true;
+	}
+
+	static void Print()
+	{
+		foreach (string l in StandIn.TakeLog()) Console.WriteLine("  log: " + l);
+		string screen = string.Join("\n", StandIn.Widgets.Select(x => "  " + x));
+		if (screen != lastScreen) Console.WriteLine("screen:\n" + screen);
+		lastScreen = screen;
+	}
+}
