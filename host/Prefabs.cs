@@ -111,7 +111,7 @@ public static partial class Prefabs
 		GameObject go = Make("HomingMissile");
 		Add<NetworkView>(go);
 		// light and with a strong drag, so that its flight follows the thrust HomingMissileLogic steers
-		Rigidbody rb = Add<Rigidbody>(go, r => { r.mass = 0.3f; r.drag = 40; });
+		Rigidbody rb = Add<Rigidbody>(go, r => { r.mass = 0.1f; r.drag = 40; });
 		Add<SphereCollider>(go, c => c.radius = 0.3f);
 		ParticleEmitter trail = Add<ParticleEmitter>(go);
 		GameObject camPos = Make("camPos", "Untagged", go.transform, new Vector3(0, 2, -8));

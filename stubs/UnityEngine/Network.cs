@@ -71,7 +71,8 @@ namespace UnityEngine
 		internal int id;
 		internal NetworkPlayer ownerPlayer;
 
-		void Awake() { if (id == 0) id = Network.NextSceneViewID(); }
+		/// <summary>Called by StandIn when the view wakes (not a MonoBehaviour, so no message): a scene view takes the next ID.</summary>
+		internal void Awake() { if (id == 0) id = Network.NextSceneViewID(); }
 		public int viewID { get { return id; } }
 		public NetworkPlayer owner { get { return ownerPlayer; } }
 		public bool isMine { get { return ownerPlayer == Network.player; } }

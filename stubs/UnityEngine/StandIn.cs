@@ -102,6 +102,7 @@ namespace UnityEngine
 		static void Wake(Component c)
 		{
 			if (c.destroyed || c.gameObject.prefab) return;
+			if (c is NetworkView) ((NetworkView)c).Awake();
 			Message(c, "Awake", new object[0], false);
 			Message(c, "Main", new object[0], false);
 		}

@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP through HttpClient (HTTP_PROXY honoured), done in the background.
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -15,7 +16,6 @@ namespace UnityEngine
 
 	public partial class WWW
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task task;
 		public string url, error, data = "";
 		public string text { get { return data; } }
@@ -29,8 +29,11 @@ namespace UnityEngine
 		}
 		async Task Fetch(WWWForm form)
 		{
+			string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY") ?? Environment.GetEnvironmentVariable("http_proxy");
+			HttpClientHandler handler = new HttpClientHandler { UseProxy = !string.IsNullOrEmpty(proxy), Proxy = string.IsNullOrEmpty(proxy) ? null : new WebProxy(proxy) };
 			try
 			{
+				HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) };
 				HttpResponseMessage r = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
 				data = await r.Content.ReadAsStringAsync();
 				if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;

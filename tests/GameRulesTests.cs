@@ -1,0 +1,66 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class GameRulesTests : GameTest
+{
+	[Fact]
+	public void OptionsSavedAreLoadedAgainAtTheNextStart()
+	{
+		Load("01MainMenu");
+		Assert.True(Game.inst.pbsCanSFX);
+		Game.inst.pbsCanSFX = false;
+		Game.inst.pprefsCPUOpponents = 5;
+		Game.inst.pprefsUserName = "Ann";
+		Game.inst.CheckOrSavePrefs("save");
+
+		PlayerPrefs.Reload();
+		StandIn.Reset();
+		Scenes.RegisterAll();
+		Load("01MainMenu");
+		Assert.False(Game.inst.pbsCanSFX);
+		Assert.Equal(5, Game.inst.pprefsCPUOpponents);
+		Assert.Equal("Ann", Game.inst.pprefsUserName);
+	}
+
+	[Fact]
+	public void AKillIsAnnouncedAndCreditedToTheKiller()
+	{
+		Load("01MainMenu");
+		Game.igID = "id7";
+		Game.inst.cpuTurretCount = 3;
+		Game.inst.IveBeenKilled(new UnityScript.Lang.Array("id7", "Ann"), 500, 0, "Reds 2");
+		Assert.Equal("Ann just killed Reds 2!", Game.inst.announcementTxt);
+		Assert.Equal(2, Game.inst.cpuTurretCount);
+		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["destroyedC"]));
+		Assert.Equal(500, Convert.ToInt32(Game.inst.scoreAndStats["iscore"]));
+
+		Game.inst.IveBeenKilled(new UnityScript.Lang.Array("CPU3", "Tinmen 3"), 500, 1, "Ann");
+		Assert.Equal(0, Convert.ToInt32(Game.inst.scoreAndStats["destroyedH"]));
+		Assert.Equal(500, Convert.ToInt32(Game.inst.scoreAndStats["iscore"]));
+	}
+
+	[Fact]
+	public void TheScoreAddsTheLastStandingBonusTimeAndBonusesUnlessOutOfTimeOrDead()
+	{
+		Load("01MainMenu");
+		Game g = Game.inst;
+		g.pprefsGameDifficulty = 1;
+		g.scoreAndStats["iscore"] = 1000;
+		g.scoreAndStats["time"] = 99.6f;
+		g.scoreAndStats["bscore"] = 15000;
+		g.scoreAndStats["dscore"] = 12000;
+		g.scoreAndStats["shots"] = 4;
+		g.scoreAndStats["hits"] = 1;
+		g.scoreAndStats["destroyedC"] = 1;
+		g.scoreAndStats["foughtC"] = 2;
+		g.CalculateGameScore();
+		Assert.Equal(1000 + 5000 + 100 + 15000 + 12000, Convert.ToSingle(g.scoreAndStats["fscore"]));
+		Assert.Contains("DESTROYED CPUs:\t\t 1 ( 50.00%)", g.scoreStr);
+		Assert.Contains("DIRECT HITS:\t\t\t 1 ( 25.00%)", g.scoreStr);
+
+		g.playerIsDead = true;
+		g.CalculateGameScore();
+		Assert.Equal(1000 + 100 + 15000 + 12000, Convert.ToSingle(g.scoreAndStats["fscore"]));
+	}
+}
