@@ -16,12 +16,8 @@ public class ProjectileFollower : MonoBehaviour
 
 	public void LateUpdate()
 	{
-		if (!target)
-		{
-			gameObject.active = false; // the shell is gone
-			return;
-		}
-		FollowTarget();
+		if (target)
+			FollowTarget();
 	}
 
 	private void FollowTarget()

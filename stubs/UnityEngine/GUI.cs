@@ -13,7 +13,7 @@ namespace UnityEngine
 		public Rect rect;
 		public override string ToString()
 		{
-			return "[" + index + "] " + kind + " \"" + text + "\"" + (style == null ? "" : " (" + style + ")") + (string.IsNullOrEmpty(tooltip) ? "" : " tip: " + tooltip);
+			return "[" + index + "] " + kind + " \"" + text.Replace("\n", " / ") + "\"" + (style == null ? "" : " (" + style + ")") + (string.IsNullOrEmpty(tooltip) ? "" : " tip: " + tooltip);
 		}
 	}
 

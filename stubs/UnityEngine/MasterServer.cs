@@ -73,7 +73,8 @@ namespace UnityEngine
 
 		static bool Alive(int id)
 		{
-			try { return !Process.GetProcessById(id).HasExited; }
+			string stat = "/proc/" + id + "/stat";
+			try { return !Process.GetProcessById(id).HasExited && !(File.Exists(stat) && File.ReadAllText(stat).Split(')').Last().Trim().StartsWith("Z")); }
 			catch (Exception) { return false; }
 		}
 		/// <summary>Reads the list under an exclusive lock of the file and, given a change, writes what it returns.</summary>
