@@ -81,7 +81,9 @@ public static class Program
 	static void Print()
 	{
 		foreach (string l in StandIn.TakeLog()) Console.WriteLine("  log: " + l);
-		string screen = string.Join("\n", StandIn.Widgets.Select(x => "  " + x));
+		string screen = string.Join("\n", StandIn.Widgets.Select(x => "  " + x)
+			.Concat(UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)).Cast<GUITexture>().Where(g => g.enabled && g.texture != null).Select(g => "  picture <" + g.texture.name + "> at " + g.transform.position))
+			.Concat(UnityEngine.Object.FindObjectsOfType(typeof(GUIText)).Cast<GUIText>().Where(g => g.enabled && g.text != "").Select(g => "  text \"" + g.text + "\" at " + g.transform.position)));
 		if (screen != lastScreen) Console.WriteLine("screen:\n" + screen);
 		lastScreen = screen;
 	}

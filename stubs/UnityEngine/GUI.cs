@@ -72,7 +72,7 @@ namespace UnityEngine
 		internal static bool Record(string kind, GUIContent content, GUIStyle style, Rect r)
 		{
 			Vector2 o = Offset;
-			Widget w = new Widget { index = frame.Count, kind = kind, text = content == null ? "" : content.Shown, style = style == null ? null : style.styleName, tooltip = content == null ? "" : content.tooltip, rect = new Rect(r.x + o.x, r.y + o.y, r.width, r.height) };
+			Widget w = new Widget { index = frame.Count, kind = kind, text = content == null ? "" : content.Shown ?? "", style = style == null ? null : style.styleName, tooltip = content == null ? "" : content.tooltip, rect = new Rect(r.x + o.x, r.y + o.y, r.width, r.height) };
 			frame.Add(w);
 			Vector3 m = Input.mousePosition;
 			bool clicked = w.index == clickIndex;
