@@ -32,4 +32,31 @@ public abstract class GameTest
 	}
 
 	protected static bool Shows(string text) { return StandIn.Widgets.Any(w => w.text.Contains(text)); }
+
+	/// <summary>Runs frames until the condition holds; false when it does not within the seconds given.</summary>
+	protected static bool RunUntil(Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * 50; i++)
+		{
+			if (condition()) return true;
+			StandIn.Step();
+		}
+		return condition();
+	}
+
+	/// <summary>The menu's Start A Game, until the countdown is over and play begins.</summary>
+	protected static void StartGame()
+	{
+		Load("01MainMenu");
+		Click("Start A Game");
+		Xunit.Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the game did not begin");
+	}
+
+	protected static GameObject[] CPUs { get { return GameObject.FindGameObjectsWithTag("CPU"); } }
+
+	/// <summary>A direct hit by the player's shell on a CPU turret, as the shell tells it.</summary>
+	protected static void PlayerHits(GameObject cpu, int damage)
+	{
+		((CPUDamageControl)cpu.GetComponent(typeof(CPUDamageControl))).ApplyingDamage(damage, new UnityScript.Lang.Array(Game.igID, Game.inst.pprefsUserName), true);
+	}
 }

@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayerTests : GameTest
+{
+	static PlayerMainLogic Player { get { return Game.inst.playerBrain; } }
+	static int Armour { get { return Player.armourer.armour; } }
+
+	[Fact]
+	public void InputFiresAShellFromTheBarrelWithThePowerSetAndCountsTheShot()
+	{
+		StartGame();
+		StandIn.Hold("e");
+		StandIn.Run(1);
+		StandIn.Release("e");
+		Assert.Equal(70, Player.power, 1);
+		StandIn.Press("Fire1");
+		GenericProjectileLogic shell = (GenericProjectileLogic)UnityEngine.Object.FindObjectOfType(typeof(GenericProjectileLogic));
+		Assert.NotNull(shell);
+		Assert.True(Vector3.Distance(shell.transform.position, Player.gunner.transform.position) < 5);
+		Assert.Equal(70, shell.rigidbody.velocity.magnitude, 0);
+		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["shots"]));
+		Assert.True(Game.inst.projectileInFlight);
+	}
+
+	[Fact]
+	public void AShellOnAHealthBunkerRaisesTheArmour()
+	{
+		StartGame();
+		Player.armourer.armour = 50;
+		GameObject bunker = GameObject.FindWithTag("Health-bunker");
+		Rigidbody shell = (Rigidbody)UnityEngine.Object.Instantiate(Prefabs.Shell, bunker.transform.position + Vector3.up * 10, Quaternion.identity);
+		GenericProjectileLogic logic = (GenericProjectileLogic)shell.GetComponent(typeof(GenericProjectileLogic));
+		logic.brains = Player;
+		logic.shooterNames = new UnityScript.Lang.Array(Game.igID, Game.inst.pprefsUserName);
+		shell.velocity = Vector3.down * 20;
+		Assert.True(RunUntil(() => Armour != 50, 3));
+		Assert.Equal(55, Armour);
+		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["health"]));
+	}
+
+	[Fact]
+	public void ThePlayersDeathCreditsTheKiller()
+	{
+		StartGame();
+		string me = GameObject.FindWithTag("Me").name;
+		Player.armourer.ApplyingDamage(150, new UnityScript.Lang.Array("CPU7", "CPU01"), true);
+		Assert.True(RunUntil(() => Game.inst.playerIsDead, 3));
+		Assert.Equal("CPU01 just killed " + me + "!", Game.inst.announcementTxt);
+		StandIn.Step();
+		Assert.Null(GameObject.FindWithTag("Me"));
+	}
+}
