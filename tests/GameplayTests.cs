@@ -22,10 +22,13 @@ public class GameplayTests : GameTest
 		Assert.Equal(2, Game.inst.cpuTurretCount);
 		foreach (GameObject cpu in CPUs.Where(c => c.name != name)) PlayerHits(cpu, 100);
 
-		Assert.True(RunUntil(() => StandIn.loadedLevel == "01MainMenu", 30), "the game did not end");
+		Assert.True(RunUntil(() => Game.inst.gameOver, 1));
+		Assert.True(RunUntil(() => Shows("Hit Escape To Exit Game"), 5));
+		StandIn.Press("escape");
+		Assert.True(RunUntil(() => StandIn.loadedLevel == "01MainMenu", 5), "the game did not return to the menu");
 		StandIn.Step();
 		Assert.True(Shows("Your Score:"));
-		Assert.True(Shows("DESTROYED CPUs:\\t\\t 3"));
+		Assert.True(Shows("DESTROYED CPUs:\t\t 3"));
 		Assert.True(Convert.ToSingle(Game.inst.scoreAndStats["fscore"]) >= 3 * 3000 + 5000);
 	}
 
@@ -33,6 +36,7 @@ public class GameplayTests : GameTest
 	public void TheGameIsLostWhenTimeRunsOut()
 	{
 		StartGame();
+		Assert.True(RunUntil(() => Game.inst.runGameTimer, 10));
 		Game.inst.timeLeft = 1;
 		Assert.True(RunUntil(() => Game.inst.gameOver, 3));
 		Assert.True(RunUntil(() => Game.inst.endGameDialogMode != 0, 3));
@@ -57,12 +61,12 @@ public class GameplayTests : GameTest
 	}
 
 	[Fact]
-	public void EscapeAsksToAbortAndLeaveGameReturnsToTheMenu()
+	public void EscapeAsksToAbortAndStopGameReturnsToTheMenu()
 	{
 		StartGame();
 		StandIn.Press("escape");
 		Assert.True(Shows("Are you sure you want to abort the game?"));
-		Click("Leave Game");
+		Click("Stop Game...");
 		Assert.True(RunUntil(() => StandIn.loadedLevel == "01MainMenu", 5));
 	}
 }

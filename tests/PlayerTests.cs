@@ -30,7 +30,8 @@ public class PlayerTests : GameTest
 	{
 		StartGame();
 		Player.armourer.armour = 50;
-		GameObject bunker = GameObject.FindWithTag("Health-bunker");
+		Transform bunker = (Transform)Network.Instantiate(Prefabs.BonusBunkers[0], Vector3.zero, Quaternion.identity, 0);
+		Assert.Equal("Health-bunker", bunker.tag);
 		Rigidbody shell = (Rigidbody)UnityEngine.Object.Instantiate(Prefabs.Shell, bunker.transform.position + Vector3.up * 10, Quaternion.identity);
 		GenericProjectileLogic logic = (GenericProjectileLogic)shell.GetComponent(typeof(GenericProjectileLogic));
 		logic.brains = Player;
