@@ -136,7 +136,7 @@ public class HomingMissileLogic : MonoBehaviour
 					whatIGot = "directHit";
 					hitOfWorth = hitOfWorth + 1;
 				}
-				else if (tag.IndexOf("Me") != -1)
+				else if (tag == "Me")
 				{
 					otherScript = collision.transform.root.gameObject.GetComponent(typeof(PlayerDamageControl));
 					directHit = true;

@@ -1,0 +1,103 @@
+// Multiplayer in one process: this process is the game's server, started from the menu; raw TCP sockets speaking the
+// stand-in's line protocol (stubs/UnityEngine/NetworkTransport.cs) are the players who join it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class NetworkTests : GameTest, IDisposable
+{
+	readonly List<TcpClient> sockets = new List<TcpClient>();
+
+	public void Dispose()
+	{
+		foreach (TcpClient s in sockets) s.Close();
+		StandIn.Reset();
+	}
+
+	/// <summary>A player joins: it connects, says hello, and reads lines while the server runs frames.</summary>
+	List<string> Join(int port, Func<List<string>, bool> until)
+	{
+		TcpClient t = new TcpClient();
+		t.Connect(IPAddress.Loopback, port);
+		sockets.Add(t);
+		new StreamWriter(t.GetStream()) { AutoFlush = true, NewLine = "\n" }.WriteLine("hello\t");
+		return Read(t, until);
+	}
+	static List<string> Read(TcpClient t, Func<List<string>, bool> until)
+	{
+		List<string> lines = new List<string>();
+		StreamReader r = new StreamReader(t.GetStream());
+		for (int i = 0; i < 200 && !until(lines); i++)
+		{
+			StandIn.Step();
+			Thread.Sleep(5);
+			while (t.Available > 0) lines.Add(r.ReadLine());
+		}
+		return lines;
+	}
+
+	static void StartLanServerForOneHuman()
+	{
+		Load("01MainMenu");
+		Click("Change");
+		StandIn.Click(StandIn.Widgets.First(w => w.tooltip == "Add a human opponent to the game").index);
+		StandIn.Step();
+		Click("Save and Return");
+		Click("Advance Server Settings (Optional)");
+		Click("This will be a LAN Server");
+		Click("Save and Return");
+		Click("Start A Game");
+		Assert.True(Shows("Server Started"));
+	}
+
+	[Fact]
+	public void TheServerAcceptsOnePlayerRefusesTheNextAndOneWhoJoinsAfterTheStart()
+	{
+		StartLanServerForOneHuman();
+		List<string> first = Join(25001, l => l.Any(x => x.Contains("YouCanConnect")));
+		Assert.StartsWith("welcome\tp:1,", first[0]);
+		Assert.Contains(first, x => x.Contains("Server has accepted your connection!"));
+		Assert.Equal(new[] { "refuse\t" + (int)NetworkConnectionError.TooManyConnectedPlayers }, Join(25001, l => l.Count > 0));
+
+		Click("Start Game...");
+		Assert.True(RunUntil(() => Game.inst.beginPlay, 30));
+		sockets[0].Close();
+		StandIn.Run(0.5f);
+		List<string> late = Join(25001, l => l.Any(x => x.Contains("YouCannotConnect")));
+		Assert.Contains(late, x => x.Contains("Game has started! Sorry please find another server."));
+		Assert.Contains(late, x => x.StartsWith("inst\tPlayer_"));
+		Assert.Contains(late, x => x.Contains("DisplayThisName") && x.EndsWith("s:" + Game.inst.pprefsUserName));
+	}
+
+	[Fact]
+	public void TheJoinListShowsTheServersRegisteredWithTheMasterServer()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "tw_ms_" + Guid.NewGuid().ToString("N") + ".txt");
+		Environment.SetEnvironmentVariable("TW_MASTERSERVER", file);
+		try
+		{
+			Load("01MainMenu");
+			Game.inst.pprefsNumberPlayers = 1;
+			Click("Start A Game");
+			Assert.True(File.ReadAllText(file).Contains("'s game, lvl: Canyons"));
+			string entry = File.ReadAllText(file);
+			Network.Disconnect();
+			StandIn.Run(0.5f);
+			Assert.Equal("", File.ReadAllText(file).Trim());
+
+			File.WriteAllText(file, entry.Replace(Game.inst.pprefsUserName + "'s", "Bob's"));
+			Load("01MainMenu");
+			Click("Join A Game");
+			StandIn.Run(0.1f);
+			Assert.True(Shows("Bob's game, lvl: Canyons"));
+			Assert.True(Shows("1/2"));
+		}
+		finally { Environment.SetEnvironmentVariable("TW_MASTERSERVER", null); }
+	}
+}
