@@ -184,6 +184,7 @@ public static partial class Prefabs
 		GameObject label = Make("label", "Untagged", root.transform);
 		Add<GUIText>(label);
 		foreach (GameObject g in new[] { root, turret, barrel, muzzle }) g.layer = TurretLayer;
+		foreach (GameObject g in new[] { turret, barrel }) Add<NetworkView>(g, v => v.observed = g.transform);
 
 		if (cpu)
 		{

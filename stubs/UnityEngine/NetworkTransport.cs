@@ -310,9 +310,9 @@ namespace UnityEngine
 			foreach (NetworkView v in StandIn.objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<NetworkView>().ToList())
 			{
 				if (v.destroyed || !v.isMine || v.observed == null || v.observed.destroyed || v.stateSynchronization == NetworkStateSynchronization.Off) continue;
-				if (StandIn.Methods(v.observed.GetType(), "OnSerializeNetworkView").Length == 0) continue;
+				if (!(v.observed is Transform) && StandIn.Methods(v.observed.GetType(), "OnSerializeNetworkView").Length == 0) continue;
 				BitStream s = new BitStream { isWriting = true };
-				StandIn.Message(v.observed, "OnSerializeNetworkView", new object[] { s, new NetworkMessageInfo { sender = player, networkView = v, timestamp = Time.time } }, true);
+				Serialize(v, s, player);
 				string line = Line(new[] { "sync", v.id.ToString() }.Concat(s.values.Select(Encode)).ToArray());
 				if (isClient) server.Send(line);
 				else foreach (Link c in clients) c.Send(line);
@@ -324,7 +324,23 @@ namespace UnityEngine
 			if (v == null || v.observed == null || v.observed.destroyed) return;
 			BitStream s = new BitStream { isReading = true };
 			s.values.AddRange(f.Skip(2).Select(Decode));
-			StandIn.Message(v.observed, "OnSerializeNetworkView", new object[] { s, new NetworkMessageInfo { sender = v.owner, networkView = v, timestamp = Time.time } }, true);
+			Serialize(v, s, v.owner);
+		}
+		/// <summary>An observed Transform carries its local position and rotation; a script its OnSerializeNetworkView.</summary>
+		static void Serialize(NetworkView v, BitStream s, NetworkPlayer sender)
+		{
+			Transform t = v.observed as Transform;
+			if (t == null)
+			{
+				StandIn.Message(v.observed, "OnSerializeNetworkView", new object[] { s, new NetworkMessageInfo { sender = sender, networkView = v, timestamp = Time.time } }, true);
+				return;
+			}
+			Vector3 p = t.localPosition;
+			Quaternion r = t.localRotation;
+			s.Serialize(ref p);
+			s.Serialize(ref r);
+			t.localPosition = p;
+			t.localRotation = r;
 		}
 
 		// -- encoding
