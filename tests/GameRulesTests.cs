@@ -63,4 +63,23 @@ public class GameRulesTests : GameTest
 		g.CalculateGameScore();
 		Assert.Equal(1000 + 100 + 15000 + 12000, Convert.ToSingle(g.scoreAndStats["fscore"]));
 	}
+
+	[Fact]
+	public void ACPUTurretIsDamagedThroughItsRPCAndDestroyedWhenItsArmourIsGone()
+	{
+		StartGame();
+		GameObject cpu = CPUs[0];
+		CPUDamageControl armour = (CPUDamageControl)cpu.GetComponent(typeof(CPUDamageControl));
+		PlayerHits(cpu, 60);
+		Assert.Equal(40, armour.armour);
+		Assert.EndsWith("_burnt", armour.turretTex.material.mainTexture.name);
+		StandIn.Step();
+		Assert.True(cpu != null);
+
+		PlayerHits(cpu, 40);
+		StandIn.Step();
+		Assert.True(cpu == null);
+		Assert.Equal(2, Game.inst.cpuTurretCount);
+		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["destroyedC"]));
+	}
 }
