@@ -52,5 +52,7 @@ public class PlayerTests : GameTest
 		Assert.Equal("CPU01 just killed " + me + "!", Game.inst.announcementTxt);
 		StandIn.Step();
 		Assert.Null(GameObject.FindWithTag("Me"));
+		Assert.True(RunUntil(() => Shows("Name         Health"), 10), "no player list");
+		Assert.True(Shows("CPU01"));
 	}
 }
