@@ -212,70 +212,26 @@ namespace Boo.Lang.Runtime
 			return false;
 		}
 
-		// Promotion as in C#: double beats float beats long beats int.
+		// Addition, the one operator src asks for, with promotion as in C#: double beats float beats long beats int.
 		static object NumericOperator(string operatorName, object lhs, object rhs)
 		{
+			if (operatorName != "op_Addition")
+			{
+				throw new MissingMethodException("No numeric " + operatorName);
+			}
 			if (lhs is double || rhs is double || lhs is decimal || rhs is decimal)
 			{
-				double a = Convert.ToDouble(lhs), b = Convert.ToDouble(rhs);
-				switch (operatorName)
-				{
-					case "op_Addition": return a + b;
-					case "op_Subtraction": return a - b;
-					case "op_Multiply": return a * b;
-					case "op_Division": return a / b;
-					case "op_Modulus": return a % b;
-				}
-				return Compare(operatorName, a.CompareTo(b));
+				return Convert.ToDouble(lhs) + Convert.ToDouble(rhs);
 			}
 			if (lhs is float || rhs is float)
 			{
-				float a = Convert.ToSingle(lhs), b = Convert.ToSingle(rhs);
-				switch (operatorName)
-				{
-					case "op_Addition": return a + b;
-					case "op_Subtraction": return a - b;
-					case "op_Multiply": return a * b;
-					case "op_Division": return a / b;
-					case "op_Modulus": return a % b;
-				}
-				return Compare(operatorName, a.CompareTo(b));
+				return Convert.ToSingle(lhs) + Convert.ToSingle(rhs);
 			}
 			if (lhs is long || rhs is long || lhs is ulong || rhs is ulong || lhs is uint || rhs is uint)
 			{
-				long a = Convert.ToInt64(lhs), b = Convert.ToInt64(rhs);
-				switch (operatorName)
-				{
-					case "op_Addition": return a + b;
-					case "op_Subtraction": return a - b;
-					case "op_Multiply": return a * b;
-					case "op_Division": return a / b;
-					case "op_Modulus": return a % b;
-				}
-				return Compare(operatorName, a.CompareTo(b));
+				return Convert.ToInt64(lhs) + Convert.ToInt64(rhs);
 			}
-			int x = Convert.ToInt32(lhs), y = Convert.ToInt32(rhs);
-			switch (operatorName)
-			{
-				case "op_Addition": return x + y;
-				case "op_Subtraction": return x - y;
-				case "op_Multiply": return x * y;
-				case "op_Division": return x / y;
-				case "op_Modulus": return x % y;
-			}
-			return Compare(operatorName, x.CompareTo(y));
-		}
-
-		static object Compare(string operatorName, int order)
-		{
-			switch (operatorName)
-			{
-				case "op_LessThan": return order < 0;
-				case "op_GreaterThan": return order > 0;
-				case "op_LessThanOrEqual": return order <= 0;
-				case "op_GreaterThanOrEqual": return order >= 0;
-			}
-			throw new MissingMethodException("No numeric " + operatorName);
+			return Convert.ToInt32(lhs) + Convert.ToInt32(rhs);
 		}
 
 		// A user-defined op_Implicit or op_Explicit, declared on declaringType, from fromType to toType.
