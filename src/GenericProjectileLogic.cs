@@ -236,12 +236,7 @@ public class GenericProjectileLogic : MonoBehaviour
 	{
 		if (brainsCPU)
 		{
-			string which = "missed";
-			if (directHit)
-			{
-				which = tag;
-			}
-			brainsCPU.ProjectileHitSomething(directHit, point, which, blastRadiusHit);
+			brainsCPU.ProjectileHitSomething(directHit, point, tag, blastRadiusHit);
 		}
 		if (brains)
 		{

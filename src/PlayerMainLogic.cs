@@ -72,6 +72,7 @@ public class PlayerMainLogic : MonoBehaviour
 	public void DisplayThisName(string myName)
 	{
 		this.name = myName;
+		Game.inst.cpuTargetStateTracker[myName] = 1;
 	}
 
 	public void Update()
@@ -316,6 +317,7 @@ public class PlayerMainLogic : MonoBehaviour
 	public void PlayerTurretDestroyed()
 	{
 		Game.inst.playerTurretCount--;
+		Game.inst.cpuTargetStateTracker[name] = 0;
 	}
 
 	public void ChangeGUIArmourIcons(int a)

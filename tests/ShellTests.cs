@@ -39,7 +39,7 @@ public class ShellTests : GameTest
 		Assert.False(Heard<bool>(shooter, "directHit"));
 		Assert.True(Heard<bool>(shooter, "gotBlastRadiusHit"));
 
-		Drop(Vector3.zero, shooter);
+		Drop(new Vector3(300, 0, 0), shooter);
 		Assert.True(Heard<bool>(shooter, "rollbackMV"));
 		Assert.False(Heard<bool>(shooter, "gotBlastRadiusHit"));
 	}
