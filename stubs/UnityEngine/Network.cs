@@ -92,7 +92,7 @@ namespace UnityEngine
 					ParameterInfo[] ps = m.GetParameters();
 					bool info = ps.Length == args.Length + 1 && ps[ps.Length - 1].ParameterType == typeof(NetworkMessageInfo);
 					if (ps.Length != args.Length && !info) continue;
-					object[] call = args.Select((a, i) => Network.Coerce(a, ps[i].ParameterType)).ToList().Concat(info ? new object[] { new NetworkMessageInfo { sender = sender, networkView = this, timestamp = Time.time } } : new object[0]).ToArray();
+					object[] call = args.Select((a, i) => StandIn.Coerce(a, ps[i].ParameterType)).ToList().Concat(info ? new object[] { new NetworkMessageInfo { sender = sender, networkView = this, timestamp = Time.time } } : new object[0]).ToArray();
 					found = true;
 					object r;
 					try { r = m.Invoke(c, call); }
@@ -113,22 +113,17 @@ namespace UnityEngine
 		public static bool isClient { get { return peerType == NetworkPeerType.Client; } }
 		static int sceneViews, instantiatedViews;
 
-		internal static object Coerce(object a, Type t)
-		{
-			if (a == null || t.IsInstanceOfType(a)) return a;
-			if (t == typeof(string)) return a.ToString();
-			if (t.IsPrimitive && a is IConvertible) return Convert.ChangeType(a, t);
-			return a;
-		}
 		internal static int NextSceneViewID() { return ++sceneViews; }
 		/// <summary>Scene views of a new level are numbered after the kept ones, the same on every peer.</summary>
 		internal static void SceneLoaded()
 		{
-			sceneViews = StandIn.objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<NetworkView>().Where(v => v.id < 100000).Select(v => v.id).DefaultIfEmpty(0).Max();
+			sceneViews = Views.Where(v => v.id < 100000).Select(v => v.id).DefaultIfEmpty(0).Max();
 		}
+		/// <summary>Every network view of the scene's live objects.</summary>
+		internal static IEnumerable<NetworkView> Views { get { return StandIn.objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<NetworkView>().ToList(); } }
 		internal static NetworkView View(int id)
 		{
-			return StandIn.objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<NetworkView>().FirstOrDefault(v => v.id == id && !v.destroyed);
+			return Views.FirstOrDefault(v => v.id == id && !v.destroyed);
 		}
 
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort)

@@ -307,7 +307,7 @@ namespace UnityEngine
 		internal static void SendState()
 		{
 			if (!(isClient || isServer && clients.Count > 0) || Time.frameCount % 3 != 0) return;
-			foreach (NetworkView v in StandIn.objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<NetworkView>().ToList())
+			foreach (NetworkView v in Views)
 			{
 				if (v.destroyed || !v.isMine || v.observed == null || v.observed.destroyed || v.stateSynchronization == NetworkStateSynchronization.Off) continue;
 				if (!(v.observed is Transform) && StandIn.Methods(v.observed.GetType(), "OnSerializeNetworkView").Length == 0) continue;

@@ -134,9 +134,10 @@ namespace UnityEngine
 			}
 			throw new MissingMethodException(target.GetType().Name, name);
 		}
-		static object Coerce(object a, Type t)
+		internal static object Coerce(object a, Type t)
 		{
 			if (a == null || t.IsInstanceOfType(a)) return a;
+			if (t == typeof(string)) return a.ToString();
 			if (a is IConvertible && typeof(IConvertible).IsAssignableFrom(t)) return Convert.ChangeType(a, t);
 			return a;
 		}
