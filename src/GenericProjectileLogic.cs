@@ -31,6 +31,9 @@ public class GenericProjectileLogic : MonoBehaviour
 
 	private string blastHitName;
 
+	// the damage is applied after the shooter is told, as HomingMissileLogic does, so a kill announcement has the last word
+	private Action pendingDamage;
+
 	public GenericProjectileLogic()
 	{
 		damage = 25;
@@ -117,6 +120,10 @@ public class GenericProjectileLogic : MonoBehaviour
 				}
 			}
 			ReportToShooter(hitName, tag, directHit, blastRadiusHit, count, whatIGot, position);
+			if (pendingDamage != null)
+			{
+				pendingDamage();
+			}
 		}
 		if (directHit && tag != "Bomber" && tag != "dropship")
 		{
@@ -141,14 +148,14 @@ public class GenericProjectileLogic : MonoBehaviour
 			BonusBunkerLogic bunker = (BonusBunkerLogic)root.GetComponent(typeof(BonusBunkerLogic));
 			if (bunker)
 			{
-				bunker.ApplyingDamage(damage, shooterNames, true);
+				pendingDamage += () => bunker.ApplyingDamage(damage, shooterNames, true);
 			}
 			else
 			{
 				DestroyBunker bunkerPart = (DestroyBunker)other.gameObject.GetComponent(typeof(DestroyBunker));
 				if (bunkerPart)
 				{
-					bunkerPart.ApplyingDamage(damage, shooterNames, true);
+					pendingDamage += () => bunkerPart.ApplyingDamage(damage, shooterNames, true);
 				}
 			}
 			return "wellDone";
@@ -158,7 +165,7 @@ public class GenericProjectileLogic : MonoBehaviour
 			PlayerDamageControl player = (PlayerDamageControl)root.GetComponent(typeof(PlayerDamageControl));
 			if (player)
 			{
-				player.ApplyingDamage(damage, shooterNames, true);
+				pendingDamage += () => player.ApplyingDamage(damage, shooterNames, true);
 			}
 			return "directHit";
 		}
@@ -167,7 +174,7 @@ public class GenericProjectileLogic : MonoBehaviour
 			CPUDamageControl cpu = (CPUDamageControl)root.GetComponent(typeof(CPUDamageControl));
 			if (cpu)
 			{
-				cpu.ApplyingDamage(damage, shooterNames, true);
+				pendingDamage += () => cpu.ApplyingDamage(damage, shooterNames, true);
 			}
 			return "directHit";
 		}
@@ -176,14 +183,14 @@ public class GenericProjectileLogic : MonoBehaviour
 			BomberDamageControl bomber = (BomberDamageControl)root.GetComponent(typeof(BomberDamageControl));
 			if (bomber)
 			{
-				bomber.ApplyingDamage(damage, shooterNames, true);
+				pendingDamage += () => bomber.ApplyingDamage(damage, shooterNames, true);
 			}
 			return "wellDone";
 		}
 		DropshipDamageControl dropship = (DropshipDamageControl)root.GetComponent(typeof(DropshipDamageControl));
 		if (dropship)
 		{
-			dropship.ApplyingDamage(damage, shooterNames, true);
+			pendingDamage += () => dropship.ApplyingDamage(damage, shooterNames, true);
 		}
 		return "wellDone";
 	}
@@ -215,7 +222,7 @@ public class GenericProjectileLogic : MonoBehaviour
 				CPUDamageControl cpu = (CPUDamageControl)hits[i].gameObject.GetComponent(typeof(CPUDamageControl));
 				if (cpu)
 				{
-					cpu.ApplyingDamage((int)hitPoints, shooterNames, false);
+					pendingDamage += () => cpu.ApplyingDamage((int)hitPoints, shooterNames, false);
 				}
 			}
 			else
@@ -223,7 +230,7 @@ public class GenericProjectileLogic : MonoBehaviour
 				PlayerDamageControl player = (PlayerDamageControl)hits[i].gameObject.GetComponent(typeof(PlayerDamageControl));
 				if (player)
 				{
-					player.ApplyingDamage((int)hitPoints, shooterNames, false);
+					pendingDamage += () => player.ApplyingDamage((int)hitPoints, shooterNames, false);
 				}
 			}
 			blastHitName = hits[i].transform.root.name;

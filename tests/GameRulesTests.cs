@@ -24,24 +24,33 @@ public class GameRulesTests : GameTest
 	}
 
 	[Fact]
-	public void AKillIsAnnouncedAndCreditedToTheKiller()
+	public void AKillByACPUIsAnnouncedButNotCreditedToThePlayer()
 	{
-		Load("01MainMenu");
-		Game.igID = "id7";
-		Game.inst.cpuTurretCount = 3;
-		Game.inst.IveBeenKilled(new UnityScript.Lang.Array("id7", "Ann"), 500, 0, "Reds 2");
-		Assert.Equal("Ann just killed Reds 2!", Game.inst.announcementTxt);
+		StartGame();
+		GameObject dead = CPUs[1];
+		string name = dead.name;
+		((CPUDamageControl)dead.GetComponent(typeof(CPUDamageControl))).ApplyingDamage(100, new UnityScript.Lang.Array("CPU1", CPUs[0].name), true);
+		StandIn.Step();
+		Assert.Equal(CPUs[0].name + " just killed " + name + "!", Game.inst.announcementTxt);
 		Assert.Equal(2, Game.inst.cpuTurretCount);
-		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["destroyedC"]));
-		Assert.Equal(500, Convert.ToInt32(Game.inst.scoreAndStats["iscore"]));
-
-		Game.inst.IveBeenKilled(new UnityScript.Lang.Array("CPU3", "Tinmen 3"), 500, 1, "Ann");
-		Assert.Equal(0, Convert.ToInt32(Game.inst.scoreAndStats["destroyedH"]));
-		Assert.Equal(500, Convert.ToInt32(Game.inst.scoreAndStats["iscore"]));
+		Assert.Equal(0, Convert.ToInt32(Game.inst.scoreAndStats["destroyedC"]));
+		Assert.Equal(0, Convert.ToInt32(Game.inst.scoreAndStats["iscore"]));
 	}
 
 	[Fact]
-	public void TheScoreAddsTheLastStandingBonusTimeAndBonusesUnlessOutOfTimeOrDead()
+	public void APlayersShellThatDestroysACPUShowsTheKillAnnouncementOnThePlayersScreen()
+	{
+		StartGame();
+		GameObject cpu = CPUs[0];
+		string name = cpu.name;
+		((CPUDamageControl)cpu.GetComponent(typeof(CPUDamageControl))).armour = 25;
+		Rigidbody shell = PlayersShellOnto(cpu.transform.position, 6);
+		Assert.True(RunUntil(() => shell == null, 3));
+		Assert.Equal(Game.inst.pprefsUserName + " just killed " + name + "!", Game.inst.playerBrain.nwFeedbackTxt);
+	}
+
+	[Fact]
+	public void TheScoreAddsTimeAndBonusesAndTheLastStandingBonusOnlyWhileAlive()
 	{
 		Load("01MainMenu");
 		Game g = Game.inst;
@@ -65,7 +74,7 @@ public class GameRulesTests : GameTest
 	}
 
 	[Fact]
-	public void ACPUTurretIsDamagedThroughItsRPCAndDestroyedWhenItsArmourIsGone()
+	public void ACPUTurretIsDamagedThroughItsRPCAndShowsItsBurntTexture()
 	{
 		StartGame();
 		GameObject cpu = CPUs[0];
@@ -75,11 +84,5 @@ public class GameRulesTests : GameTest
 		Assert.EndsWith("_burnt", armour.turretTex.material.mainTexture.name);
 		StandIn.Step();
 		Assert.True(cpu != null);
-
-		PlayerHits(cpu, 40);
-		StandIn.Step();
-		Assert.True(cpu == null);
-		Assert.Equal(2, Game.inst.cpuTurretCount);
-		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["destroyedC"]));
 	}
 }

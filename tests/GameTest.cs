@@ -59,4 +59,15 @@ public abstract class GameTest
 	{
 		((CPUDamageControl)cpu.GetComponent(typeof(CPUDamageControl))).ApplyingDamage(damage, new UnityScript.Lang.Array(Game.igID, Game.inst.pprefsUserName), true);
 	}
+
+	/// <summary>A shell of the player's dropped onto this object, as PlayerFireControl fires one.</summary>
+	protected static Rigidbody PlayersShellOnto(Vector3 target, float height)
+	{
+		Rigidbody shell = (Rigidbody)UnityEngine.Object.Instantiate(Prefabs.Shell, target + Vector3.up * height, Quaternion.identity);
+		GenericProjectileLogic logic = (GenericProjectileLogic)shell.GetComponent(typeof(GenericProjectileLogic));
+		logic.brains = Game.inst.playerBrain;
+		logic.shooterNames = new UnityScript.Lang.Array(Game.igID, Game.inst.pprefsUserName);
+		shell.velocity = Vector3.down * 50;
+		return shell;
+	}
 }

@@ -41,17 +41,6 @@ public class LevelEventsTests : GameTest
 			Assert.Equal(before[t] - Falloff(t, at, damage, 120), ArmourOf(t));
 	}
 
-	/// <summary>A shell of the player's dropped onto this object, as PlayerFireControl fires one.</summary>
-	static Rigidbody PlayersShellOnto(Vector3 target, float height)
-	{
-		Rigidbody shell = (Rigidbody)UnityEngine.Object.Instantiate(Prefabs.Shell, target + Vector3.up * height, Quaternion.identity);
-		GenericProjectileLogic logic = (GenericProjectileLogic)shell.GetComponent(typeof(GenericProjectileLogic));
-		logic.brains = Player;
-		logic.shooterNames = new UnityScript.Lang.Array(Game.igID, Game.inst.pprefsUserName);
-		shell.velocity = Vector3.down * 50;
-		return shell;
-	}
-
 	/// <summary>On Beginner the level's bomber command plans its first mission once its Start has waited 95 s: a bomber 5 to 15 s
 	/// later; this plans it at once.</summary>
 	static GameObject ABomberOnItsMission()

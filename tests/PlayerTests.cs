@@ -32,11 +32,7 @@ public class PlayerTests : GameTest
 		Player.armourer.armour = 50;
 		Transform bunker = (Transform)Network.Instantiate(Prefabs.BonusBunkers[0], Vector3.zero, Quaternion.identity, 0);
 		Assert.Equal("Health-bunker", bunker.tag);
-		Rigidbody shell = (Rigidbody)UnityEngine.Object.Instantiate(Prefabs.Shell, bunker.transform.position + Vector3.up * 10, Quaternion.identity);
-		GenericProjectileLogic logic = (GenericProjectileLogic)shell.GetComponent(typeof(GenericProjectileLogic));
-		logic.brains = Player;
-		logic.shooterNames = new UnityScript.Lang.Array(Game.igID, Game.inst.pprefsUserName);
-		shell.velocity = Vector3.down * 20;
+		PlayersShellOnto(bunker.position, 10);
 		Assert.True(RunUntil(() => Armour != 50, 3));
 		Assert.Equal(55, Armour);
 		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["health"]));
