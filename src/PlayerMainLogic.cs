@@ -86,6 +86,8 @@ public class PlayerMainLogic : MonoBehaviour
 			return;
 		}
 
+		Game.inst.scoreAndStats["time"] = Convert.ToSingle(Game.inst.scoreAndStats["time"]) + Time.deltaTime; // time survived
+
 		// taunts, as the taunt editor lists them: keys 3 to 7
 		for (int i = 1; i <= 5; i++)
 		{

@@ -33,6 +33,22 @@ public class GameplayTests : GameTest
 	}
 
 	[Fact]
+	public void TheSecondsThePlayerSurvivesInPlayAreScoredAtTheEnd()
+	{
+		StartGame();
+		foreach (GameObject cpu in CPUs) ((CPUTurretBrain)cpu.GetComponent(typeof(CPUTurretBrain))).enabled = false;
+		StandIn.Run(12);
+		foreach (GameObject cpu in CPUs) PlayerHits(cpu, 100);
+		Assert.True(RunUntil(() => Game.inst.gameOver, 1));
+		StandIn.Run(1);
+		StandIn.Press("escape");
+		Assert.True(RunUntil(() => StandIn.loadedLevel == "01MainMenu", 5));
+		StandIn.Step();
+		Assert.True(Shows("TIME SURVIVED:\t   12 secs"));
+		Assert.Equal(Convert.ToSingle(Game.inst.scoreAndStats["iscore"]) + 5000 + 12, Convert.ToSingle(Game.inst.scoreAndStats["fscore"]));
+	}
+
+	[Fact]
 	public void TheGameIsLostWhenTimeRunsOut()
 	{
 		StartGame();
