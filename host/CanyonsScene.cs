@@ -24,7 +24,10 @@ public static partial class Scenes
 		for (int i = 0; i < 12; i++)
 		{
 			Waypoint("turretWP" + (i + 1), "turretWP", Ring(160, 30 * i + 15), true);
-			Waypoint("bonusWP" + (i + 1), "bonusWP", Ring(90, 30 * i), false);
+		}
+		for (int i = 0; i < 16; i++)
+		{
+			Waypoint("bonusWP" + (i + 1), "bonusWP", Ring(90, 22.5f * i), false);
 		}
 		// the bombers and dropships come in from the edges, heading for the middle
 		for (int i = 0; i < 4; i++)

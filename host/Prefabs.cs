@@ -44,7 +44,7 @@ public static partial class Prefabs
 			PlayerTurrets = System.Array.ConvertAll(teams, t => Turret(t, false));
 			EnemyTurrets = System.Array.ConvertAll(teams, t => Turret(t, true));
 
-			// bonus bunkers in the order LevelSetupLogic spawns them: [0] health, [1] radar, [2] nuke, [3] shields
+			// bonus bunkers in the order LevelSetupLogic spawns them: [0] health, [1] radar, [2] nuke, [3] shields, [4] missile, [5] megahealth
 			BonusBunkers = new[]
 			{
 				Bunker("Health-bunker", "health"), Bunker("Radar-bunker", "radar"), Bunker("Nuke-bunker", "nuke"),

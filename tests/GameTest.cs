@@ -54,6 +54,12 @@ public abstract class GameTest
 
 	protected static GameObject[] CPUs { get { return GameObject.FindGameObjectsWithTag("CPU"); } }
 
+	/// <summary>The CPU turrets stop choosing targets and firing.</summary>
+	protected static void CeaseFire()
+	{
+		foreach (GameObject cpu in CPUs) ((CPUTurretBrain)cpu.GetComponent(typeof(CPUTurretBrain))).StopAllCoroutines();
+	}
+
 	/// <summary>A direct hit by the player's shell on a CPU turret, as the shell tells it.</summary>
 	protected static void PlayerHits(GameObject cpu, int damage)
 	{

@@ -36,7 +36,7 @@ public class GameplayTests : GameTest
 	public void TheSecondsThePlayerSurvivesInPlayAreScoredAtTheEnd()
 	{
 		StartGame();
-		foreach (GameObject cpu in CPUs) ((CPUTurretBrain)cpu.GetComponent(typeof(CPUTurretBrain))).enabled = false;
+		CeaseFire();
 		StandIn.Run(12);
 		foreach (GameObject cpu in CPUs) PlayerHits(cpu, 100);
 		Assert.True(RunUntil(() => Game.inst.gameOver, 1));

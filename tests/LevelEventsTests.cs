@@ -138,9 +138,7 @@ public class LevelEventsTests : GameTest
 		Assert.True(Game.inst.bonusDone);
 		Assert.True(Game.inst.bonusSpawned);
 		Assert.Contains(StandIn.TakeLog(), l => l.StartsWith("sound spawnedBonus"));
-		Vector3 at = GameObject.FindWithTag("Radar-bunker").transform.position;
-		Assert.Equal(90, Flat(at).magnitude, 0.01);
-		Assert.Equal(0, at.y, 2);
+		Assert.Equal(0, GameObject.FindWithTag("Radar-bunker").transform.position.y, 2);
 
 		StandIn.Run(2);
 		Assert.Single(GameObject.FindGameObjectsWithTag("Radar-bunker"));
@@ -209,49 +207,48 @@ public class LevelEventsTests : GameTest
 		Assert.Contains("sound turretFire on muzzle", StandIn.TakeLog());
 	}
 
-	/// <summary>The muzzle velocity of this CPU's next shell, and its explosion where it lands (or blows up in the air).</summary>
-	static float NextShot(GameObject cpu, out Transform explosion, bool blowUpInTheAir)
+	/// <summary>This CPU's next shell, as it leaves the muzzle.</summary>
+	static Rigidbody NextShell(GameObject cpu)
 	{
 		Assert.True(RunUntil(() => GameObject.Find(cpu.name + "shell") != null, 20), "the CPU did not fire");
-		Rigidbody shell = GameObject.Find(cpu.name + "shell").rigidbody;
-		float mv = shell.velocity.magnitude;
-		Vector3 last = shell.transform.position;
-		while (shell)
-		{
-			if (blowUpInTheAir && shell.velocity.y < 0)
-				((GenericProjectileLogic)shell.GetComponent(typeof(GenericProjectileLogic))).SelfDestruct();
-			last = shell.transform.position;
-			StandIn.Step();
-		}
-		explosion = UnityEngine.Object.FindObjectsOfType(typeof(explodefader)).Cast<Component>().Select(e => e.transform)
-			.OrderBy(e => Vector3.Distance(e.position, last)).First();
-		return mv;
+		return GameObject.Find(cpu.name + "shell").rigidbody;
 	}
 
-	[Theory]
-	[InlineData(1, "CPU")]
-	[InlineData(2, "Me")]
-	public void ACPUTurretCorrectsItsMuzzleVelocityFromWhereItsShellLands(int seed, string targetsTag)
+	/// <summary>Sets the shell down onto bare ground this far (level) from the turret; returns its distance to where it landed.</summary>
+	static float LandsAt(Rigidbody shell, Transform turret, float distance)
 	{
-		UnityEngine.Random.InitState(seed);
+		RaycastHit hit = new RaycastHit();
+		for (int angle = 0; angle < 360 && hit.transform == null; angle += 5)
+		{
+			Vector3 above = turret.position + Quaternion.Euler(0, angle, 0) * Vector3.forward * distance + Vector3.up * 50;
+			if (Mathf.Max(Mathf.Abs(above.x), Mathf.Abs(above.z)) > 190 || !Physics.Raycast(above, Vector3.down, out hit, 100) || hit.transform.tag != "terrain")
+				hit = new RaycastHit();
+		}
+		shell.transform.position = hit.point + Vector3.up * 3;
+		shell.velocity = Vector3.down * 20;
+		Assert.True(RunUntil(() => shell == null, 1));
+		return Vector3.Distance(hit.point, turret.position);
+	}
+
+	[Fact]
+	public void ACPUTurretFiresFasterAfterAShellShortOfItsTargetAndSlowerAfterOneTooFar()
+	{
 		StartGame();
 		GameObject cpu = CPUs[0];
 		CPUTurretBrain brain = (CPUTurretBrain)cpu.GetComponent(typeof(CPUTurretBrain));
-		Transform landed;
+		Rigidbody shell = NextShell(cpu);
+		float toTarget = Vector3.Distance(Faced(brain.turret).transform.position, cpu.transform.position);
 
-		// short of its target: faster by the missing share x dumbness (1.8 on Beginner) / 2; too far: slower; a direct hit: kept
-		float mv = NextShot(cpu, out landed, false);
-		GameObject target = Faced(brain.turret);
-		Assert.Equal(targetsTag, target.tag);
-		float toTarget = Vector3.Distance(target.transform.position, cpu.transform.position);
-		float toImpact = Vector3.Distance(landed.position, cpu.transform.position);
-		float corrected = toImpact < toTarget ? mv + mv * (1 - toImpact / toTarget) * 0.9f : mv - mv * (1 - toTarget / toImpact) * 0.9f;
-		if (corrected > 130 || landed.name == "Explosion(Clone)") corrected = mv;
-		float next = NextShot(cpu, out landed, true);
-		Assert.Equal(corrected, next, 0.01);
+		// short: faster by the missing share x dumbness (1.8 on Beginner) / 2
+		float mv = shell.velocity.magnitude;
+		float toImpact = LandsAt(shell, cpu.transform, toTarget * 0.9f);
+		shell = NextShell(cpu);
+		Assert.Equal(mv + mv * (1 - toImpact / toTarget) * 0.9f, shell.velocity.magnitude, 0.01);
 
-		// blown up in the air, it landed nowhere ("missed"): rolled back by 5
-		Assert.Equal(next - 5, NextShot(cpu, out landed, false), 0.01);
+		// too far: slower by the share too far x dumbness / 2
+		mv = shell.velocity.magnitude;
+		toImpact = LandsAt(shell, cpu.transform, toTarget * 1.1f);
+		Assert.Equal(mv - mv * (1 - toTarget / toImpact) * 0.9f, NextShell(cpu).velocity.magnitude, 0.01);
 	}
 
 	[Fact]

@@ -39,6 +39,31 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
+	public void AMissileFromTheMissileBunkerFliesToTheTurretAimedAtAndDestroysIt()
+	{
+		StartGame();
+		StandIn.Press("Fire2");
+		Assert.Null(GameObject.Find("missilePlayer"));
+
+		Rigidbody shell = PlayersShellOnto(GameObject.FindWithTag("Missile-bunker").transform.position, 6);
+		Assert.True(RunUntil(() => shell == null, 3));
+		StandIn.Step();
+		Assert.True(Shows("Missiles: 1"));
+
+		GameObject cpu = CPUs[0];
+		Vector3 to = cpu.transform.position - Player.transform.position;
+		Player.turret.rotation = Quaternion.LookRotation(new Vector3(to.x, 0, to.z));
+		StandIn.Press("Fire2");
+		GameObject missile = GameObject.Find("missilePlayer");
+		Assert.NotNull(missile);
+		Assert.Equal(0, Player.missilesHeld);
+		Assert.True(RunUntil(() => missile == null, 20), "the missile did not land");
+		Assert.True(cpu == null, "the turret aimed at was not destroyed");
+		Assert.Equal(2, CPUs.Length);
+		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["destroyedC"]));
+	}
+
+	[Fact]
 	public void ThePlayersDeathCreditsTheKiller()
 	{
 		StartGame();

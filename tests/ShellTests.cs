@@ -26,7 +26,7 @@ public class ShellTests : GameTest
 	public void ACPUsShellDamagesWhatItLandsOnOrNearAndTellsItsShooter()
 	{
 		StartGame();
-		foreach (GameObject c in CPUs) ((CPUTurretBrain)c.GetComponent(typeof(CPUTurretBrain))).enabled = false;
+		CeaseFire();
 		CPUTurretBrain shooter = (CPUTurretBrain)CPUs[0].GetComponent(typeof(CPUTurretBrain));
 		GameObject target = CPUs[1];
 

@@ -156,6 +156,8 @@ public class LevelSetupLogic : MonoBehaviour
             this.StartCoroutine(this.Spawner(Game.inst.bonusBunkers[0], Game.inst.numOfHealthAtStart));
             this.StartCoroutine(this.Spawner(Game.inst.bonusBunkers[2], Game.inst.numOfNukesAtStart));
             this.StartCoroutine(this.Spawner(Game.inst.bonusBunkers[3], Game.inst.numOfShieldsAtStart));
+            this.StartCoroutine(this.Spawner(Game.inst.bonusBunkers[4], Game.inst.numOfMissilesAtStart));
+            this.StartCoroutine(this.Spawner(Game.inst.bonusBunkers[5], Game.inst.numOfMegaHealthsAtStart));
         }
         else if (mode == 2)
         {
