@@ -54,12 +54,20 @@ public static class Program
 			case "button":
 				StandIn.Press(rest);
 				break;
+			case "hold":
+				StandIn.Hold(rest);
+				break;
+			case "release":
+				StandIn.Release(rest);
+				break;
 			case "axis":
-				if (w.Length < 3) return false;
-				string[] v = w[2].Split(' ');
-				StandIn.SetAxis(w[1], float.Parse(v[0], CultureInfo.InvariantCulture));
-				StandIn.Run(v.Length > 1 ? float.Parse(v[1], CultureInfo.InvariantCulture) : 0.02f);
-				StandIn.SetAxis(w[1], 0);
+				// the name may hold spaces ("Mouse X"): the value and the seconds are the last two words
+				string[] v = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				if (v.Length < 3) return false;
+				string axis = string.Join(" ", v.Take(v.Length - 2));
+				StandIn.SetAxis(axis, float.Parse(v[v.Length - 2], CultureInfo.InvariantCulture));
+				StandIn.Run(float.Parse(v[v.Length - 1], CultureInfo.InvariantCulture));
+				StandIn.SetAxis(axis, 0);
 				break;
 			case "mouse":
 				if (w.Length < 3) return false;

@@ -15,7 +15,7 @@ public class PlayerTests : GameTest
 		StandIn.Hold("e");
 		StandIn.Run(1);
 		StandIn.Release("e");
-		Assert.Equal(70, Player.power, 1);
+		Assert.Equal(70, Player.power, 0);
 		StandIn.Press("Fire1");
 		GenericProjectileLogic shell = (GenericProjectileLogic)UnityEngine.Object.FindObjectOfType(typeof(GenericProjectileLogic));
 		Assert.NotNull(shell);
@@ -23,6 +23,28 @@ public class PlayerTests : GameTest
 		Assert.Equal(70, shell.rigidbody.velocity.magnitude, 0);
 		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["shots"]));
 		Assert.True(Game.inst.projectileInFlight);
+	}
+
+	[Fact]
+	public void WithMouseControlOnTheMouseAxesTurnTheTurretAndPitchTheBarrel()
+	{
+		Load("01MainMenu");
+		Click("Options");
+		Click("Control Turret With Mouse");
+		Click("Game Setup");
+		Click("Start A Game");
+		Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the game did not begin");
+		float heading = Player.turret.eulerAngles.y, pitch = Player.barrelAngle;
+		StandIn.SetAxis("Horizontal", 1);
+		StandIn.Run(0.5f);
+		StandIn.SetAxis("Horizontal", 0);
+		Assert.Equal(heading, Player.turret.eulerAngles.y, 2);
+
+		StandIn.SetAxis("Mouse X", 1);
+		StandIn.SetAxis("Mouse Y", 1);
+		StandIn.Run(0.5f);
+		Assert.Equal((heading + 0.5f * Player.turnSpeed) % 360, Player.turret.eulerAngles.y, 1);
+		Assert.Equal(pitch + 0.5f * Player.pitchSpeed, Player.barrelAngle, 1);
 	}
 
 	[Fact]

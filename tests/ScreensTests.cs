@@ -52,4 +52,41 @@ public class ScreensTests : GameTest
 		Click(then);
 		Assert.Equal("01MainMenu", StandIn.loadedLevel);
 	}
+
+	static Vector3 OnScreen(string name) { return Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position); }
+
+	static void MouseTo(Vector3 at)
+	{
+		Input.mousePosition = new Vector3(at.x, at.y, 0);
+		StandIn.Step();
+	}
+
+	[Fact]
+	public void TheGUITestScreensToolbarChangesTabItsCursorObjectsFollowTheMouseAndItsCubeIsDragged()
+	{
+		Load("GUITester");
+		Assert.True(Shows("Tab One"));
+		Click("<toolbar_two>");
+		Assert.True(Shows("Tab Two"));
+
+		// the drag cube moves with the mouse while the button is held, and stays when it is let go
+		MouseTo(OnScreen("DragCube"));
+		StandIn.Hold("mouse 0");
+		MouseTo(new Vector3(700, 500, 0));
+		Assert.Equal(700, OnScreen("DragCube").x, 0);
+		Assert.Equal(500, OnScreen("DragCube").y, 0);
+		StandIn.Release("mouse 0");
+		MouseTo(new Vector3(900, 100, 0));
+		Assert.Equal(700, OnScreen("DragCube").x, 0);
+
+		// the cursor icon follows the mouse; the follow cube once clicked
+		MouseTo(new Vector3(200, 600, 0));
+		Assert.Equal(200, OnScreen("CursorIcon").x, 0);
+		Assert.Equal(600, OnScreen("CursorIcon").y, 0);
+		MouseTo(OnScreen("FollowCube"));
+		StandIn.Press("mouse 0");
+		MouseTo(new Vector3(300, 200, 0));
+		Assert.Equal(300, OnScreen("FollowCube").x, 0);
+		Assert.Equal(200, OnScreen("FollowCube").y, 0);
+	}
 }

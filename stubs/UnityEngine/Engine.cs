@@ -102,17 +102,21 @@ namespace UnityEngine
 	public static partial class StandIn
 	{
 		/// <summary>A key or button: down this frame, up the next (two frames run).</summary>
-		public static void Press(string name)
+		public static void Press(string name) { Hold(name); Release(name); }
+		/// <summary>A key or button goes down this frame (one frame runs) and stays held until Release.</summary>
+		public static void Hold(string name)
 		{
 			Input.down.Add(name); Input.held.Add(name);
 			Step();
-			Input.down.Clear(); Input.held.Remove(name); Input.up.Add(name);
+			Input.down.Clear();
+		}
+		/// <summary>A held key or button goes up this frame (one frame runs).</summary>
+		public static void Release(string name)
+		{
+			Input.held.Remove(name); Input.up.Add(name);
 			Step();
 			Input.up.Clear();
 		}
-		/// <summary>Holds a key or button until Release.</summary>
-		public static void Hold(string name) { Input.held.Add(name); }
-		public static void Release(string name) { Input.held.Remove(name); }
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 
 		/// <summary>OnMouseDown to the collider under the mouse when the left button goes down.</summary>
