@@ -27,6 +27,7 @@ public static class Program
 			if (!Command(line)) Console.WriteLine("unknown command: " + line);
 			Print();
 		}
+		StandIn.ApplicationQuit();
 		return 0;
 	}
 

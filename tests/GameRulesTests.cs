@@ -1,26 +1,37 @@
 using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class GameRulesTests : GameTest
 {
 	[Fact]
-	public void OptionsSavedAreLoadedAgainAtTheNextStart()
+	public void QuitAsksFirstAndYesKeepsTheNameAndOptionsForTheNextStart()
 	{
 		Load("01MainMenu");
-		Assert.True(Game.inst.pbsCanSFX);
-		Game.inst.pbsCanSFX = false;
-		Game.inst.pprefsCPUOpponents = 5;
-		Game.inst.pprefsUserName = "Ann";
-		Game.inst.CheckOrSavePrefs("save");
+		StandIn.Click(StandIn.Widgets.First(w => w.kind == "TextField" && w.text == "Please change this").index, "Ann");
+		StandIn.Step();
+		Click("Options");
+		Click("Play Sound Fx");
+		Click("Game Setup");
+		Click("Quit");
+		Assert.True(Shows("Are you sure you want to quit the game?"));
+		Click("No");
+		Assert.False(Shows("Are you sure you want to quit the game?"));
+		Assert.False(StandIn.quit);
+
+		Click("Quit");
+		Click("Yes");
+		Assert.True(StandIn.quit);
+		Assert.Contains("pprefsUserName=Ann", File.ReadAllLines(Environment.GetEnvironmentVariable("TW_PREFS")));
 
 		PlayerPrefs.Reload();
 		StandIn.Reset();
 		Scenes.RegisterAll();
 		Load("01MainMenu");
+		Assert.Contains(StandIn.Widgets, w => w.kind == "TextField" && w.text == "Ann");
 		Assert.False(Game.inst.pbsCanSFX);
-		Assert.Equal(5, Game.inst.pprefsCPUOpponents);
-		Assert.Equal("Ann", Game.inst.pprefsUserName);
 	}
 
 	[Fact]

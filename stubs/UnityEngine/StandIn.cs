@@ -22,6 +22,7 @@ namespace UnityEngine
 		internal static string pendingLevel;
 		public static string loadedLevel = "";
 		public static bool quit;
+		static bool quitSent;
 
 		internal class Invocation
 		{
@@ -67,7 +68,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objects.ToList()) Kill(g);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); started.Clear(); scenes.Clear();
-			pendingLevel = null; loadedLevel = ""; quit = false;
+			pendingLevel = null; loadedLevel = ""; quit = quitSent = false;
 			Time.time = 0; Time.frameCount = 0; Time.timeScale = 1;
 			ResetEngine();
 			TakeLog();
@@ -328,6 +329,7 @@ namespace UnityEngine
 		}
 		public static void Step()
 		{
+			if (quitSent) return; // no frame runs once the application has ended
 			Time.frameCount++;
 			Time.deltaTime = 0.02f * Time.timeScale;
 			Time.time += Time.deltaTime;
@@ -352,6 +354,16 @@ namespace UnityEngine
 				pendingLevel = null;
 				LoadScene(level);
 			}
+			if (quit) ApplicationQuit();
+		}
+		/// <summary>The application ends (Application.Quit at the end of its frame, the host's quit or the end of its input):
+		/// every live behaviour gets OnApplicationQuit, once.</summary>
+		public static void ApplicationQuit()
+		{
+			quit = true;
+			if (quitSent) return;
+			quitSent = true;
+			SendToAll("OnApplicationQuit");
 		}
 		/// <summary>Runs frames for this many seconds of game time.</summary>
 		public static void Run(float seconds)
