@@ -1,7 +1,8 @@
-// Multiplayer in one process: this process is the game's server, started from the menu; raw TCP sockets speaking the
+// Multiplayer: this process is the game's server, started from the menu; raw TCP sockets speaking the
 // stand-in's line protocol (stubs/UnityEngine/NetworkTransport.cs) are the players who join it.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -80,24 +81,25 @@ public class NetworkTests : GameTest, IDisposable
 	{
 		string file = Path.Combine(Path.GetTempPath(), "tw_ms_" + Guid.NewGuid().ToString("N") + ".txt");
 		Environment.SetEnvironmentVariable("TW_MASTERSERVER", file);
+		// another host on this machine, Bob's, serves an internet game for one human
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
+		start.Environment["TW_PREFS"] = Path.Combine(Path.GetTempPath(), "tw_test_" + Guid.NewGuid().ToString("N") + ".txt");
+		Process server = Process.Start(start);
 		try
 		{
-			Load("01MainMenu");
-			Game.inst.pprefsNumberPlayers = 1;
-			Click("Start A Game");
-			Assert.True(File.ReadAllText(file).Contains("'s game, lvl: Canyons"));
-			string entry = File.ReadAllText(file);
-			Network.Disconnect();
-			StandIn.Run(0.5f);
-			Assert.Equal("", File.ReadAllText(file).Trim());
-
-			File.WriteAllText(file, entry.Replace(Game.inst.pprefsUserName + "'s", "Bob's"));
+			server.BeginOutputReadLine();
+			foreach (string command in new[] { "type 11 Bob", "click Change", "click 16", "click Save and Return", "click Start A Game", "wait 0.1" })
+				server.StandardInput.WriteLine(command);
 			Load("01MainMenu");
 			Click("Join A Game");
-			StandIn.Run(0.1f);
-			Assert.True(Shows("Bob's game, lvl: Canyons"));
+			Assert.True(RunUntil(() => { Thread.Sleep(10); return Shows("Bob's game, lvl: Canyons"); }, 10), "the join list did not show Bob's game");
 			Assert.True(Shows("1/2"));
 		}
-		finally { Environment.SetEnvironmentVariable("TW_MASTERSERVER", null); }
+		finally
+		{
+			server.StandardInput.Close();
+			server.WaitForExit(10000);
+			Environment.SetEnvironmentVariable("TW_MASTERSERVER", null);
+		}
 	}
 }

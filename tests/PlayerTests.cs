@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,31 @@ public class PlayerTests : GameTest
 		Assert.Equal(70, shell.rigidbody.velocity.magnitude, 0);
 		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["shots"]));
 		Assert.True(Game.inst.projectileInFlight);
+	}
+
+	[Fact]
+	public void TheTauntsTypedInTheEditorAreKeptAndKeys3To7ShowThemInAGame()
+	{
+		Load("01MainMenu");
+		StandIn.Click(StandIn.Widgets.First(w => w.tooltip == "Set your in-game instant messages").index);
+		StandIn.Run(0.04f);
+		int[] fields = StandIn.Widgets.Where(w => w.kind == "TextField").Select(w => w.index).ToArray();
+		Assert.Equal(5, fields.Length);
+		for (int i = 0; i < 5; i++)
+		{
+			StandIn.Click(fields[i], "taunt " + (i + 1));
+			StandIn.Step();
+		}
+		Click("Save and Return");
+		Assert.Contains("pprefsIM5=taunt 5", File.ReadAllLines(Environment.GetEnvironmentVariable("TW_PREFS")));
+
+		Click("Start A Game");
+		Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the game did not begin");
+		for (int i = 1; i <= 5; i++)
+		{
+			StandIn.Press((i + 2).ToString());
+			Assert.True(Shows(Game.inst.pprefsUserName + ": taunt " + i));
+		}
 	}
 
 	[Fact]
@@ -72,6 +98,9 @@ public class PlayerTests : GameTest
 		StandIn.Step();
 		Assert.True(Shows("Missiles: 1"));
 
+		// a clear field: a bunker in the missile's way would take its hit
+		foreach (Transform t in Prefabs.BonusBunkers)
+			foreach (GameObject b in GameObject.FindGameObjectsWithTag(t.tag)) UnityEngine.Object.Destroy(b);
 		GameObject cpu = CPUs[0];
 		Vector3 to = cpu.transform.position - Player.transform.position;
 		Player.turret.rotation = Quaternion.LookRotation(new Vector3(to.x, 0, to.z));

@@ -17,6 +17,17 @@ public class ScreensTests : GameTest
 	}
 
 	[Fact]
+	public void TheHighScoresTabTellsOfTheFullVersionAndItsBuyButtonOpensTheShop()
+	{
+		Load("01MainMenu");
+		Click("HighScores");
+		Assert.True(Shows("The full version of Turret Wars MP will allow you to save your scores"));
+		StandIn.TakeLog();
+		Click("Buy TurretWars MP");
+		Assert.Contains("OpenURL http://games.example/tw_mp.aspx", StandIn.TakeLog());
+	}
+
+	[Fact]
 	public void TheDemoSlidesGoOnAndPlayTheDemoOpensTheMenu()
 	{
 		Load("Demo");
