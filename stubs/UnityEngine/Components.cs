@@ -44,7 +44,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public partial class Texture : Object
@@ -101,7 +100,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop, playOnAwake, isPlaying;
-		public float volume = 1f;
 		public void Play() { isPlaying = true; StandIn.Log("sound " + (clip == null ? "(none)" : clip.name) + " on " + gameObject.name); }
 		public void Stop() { if (isPlaying) StandIn.Log("sound stopped on " + gameObject.name); isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { StandIn.Log("sound " + (c == null ? "(none)" : c.name) + " on " + gameObject.name); }
@@ -126,7 +124,6 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 	}
 	public partial class GUIText : GUIElement
 	{
@@ -137,10 +134,5 @@ namespace UnityEngine
 	public static partial class Gizmos
 	{
 		public static void DrawIcon(Vector3 center, string name) { }
-	}
-
-	public partial class Light : Behaviour
-	{
-		public float intensity = 1f;
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return held.Contains(name); }
 		public static bool GetKeyDown(string name) { return down.Contains(name); }
 		public static bool GetKeyUp(string name) { return up.Contains(name); }
-		public static bool GetButton(string name) { return held.Contains(name); }
 		public static bool GetButtonDown(string name) { return down.Contains(name); }
 		public static bool GetButtonUp(string name) { return up.Contains(name); }
 		public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
@@ -42,7 +41,6 @@ namespace UnityEngine
 	{
 		public static bool runInBackground;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		public static string loadedLevelName { get { return StandIn.loadedLevel; } }
 		public static void LoadLevel(string name) { StandIn.pendingLevel = name; }
 		public static void OpenURL(string url) { StandIn.Log("OpenURL " + url); }
 		public static void Quit() { StandIn.Log("Quit"); StandIn.quit = true; }
@@ -96,7 +94,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 	}
 
 	public static partial class StandIn

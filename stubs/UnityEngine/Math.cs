@@ -342,7 +342,6 @@ namespace UnityEngine
 		/// <summary>Halves go to the even number, as in Unity.</summary>
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
-		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;

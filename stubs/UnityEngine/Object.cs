@@ -14,7 +14,6 @@ namespace UnityEngine
 		static int nextId;
 		readonly int id = ++nextId;
 
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return o is Object && (Object)o == this; }
 		public override int GetHashCode() { return id; }
@@ -132,7 +131,6 @@ namespace UnityEngine
 			return StandIn.ActiveObjects().FirstOrDefault(g => g.name == name);
 		}
 		public static GameObject FindWithTag(string tag) { return StandIn.ActiveObjects().FirstOrDefault(g => g.tag == tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return StandIn.ActiveObjects().Where(g => g.tag == tag).ToArray(); }
 	}
 
@@ -171,8 +169,6 @@ namespace UnityEngine
 
 	public partial class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return StandIn.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public Coroutine StartCoroutine(string methodName, object value = null)
@@ -180,11 +176,9 @@ namespace UnityEngine
 			return StandIn.StartCoroutine(this, (IEnumerator)StandIn.Call(this, methodName, value == null ? new object[0] : new[] { value }));
 		}
 		public void StopAllCoroutines() { StandIn.coroutines.RemoveAll(c => c.owner == this); }
-		public void Invoke(string methodName, float time) { StandIn.invokes.Add(new StandIn.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { StandIn.invokes.Add(new StandIn.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate }); }
+		public void Invoke(string methodName, float time) { StandIn.invokes.Add(new StandIn.Invocation { owner = this, method = methodName, at = Time.time + time }); }
 		public void CancelInvoke() { StandIn.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { StandIn.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return StandIn.invokes.Any(i => i.owner == this && i.method == methodName); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 

@@ -52,7 +52,7 @@ namespace UnityEngine
 
 	public partial class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
+		public Vector3 velocity;
 		public float mass = 1f, drag;
 		public bool useGravity = true, isKinematic, freezeRotation;
 

@@ -28,7 +28,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public string method;
-			public float at, repeat;
+			public float at;
 		}
 
 		// -- the log: sounds, URLs, Debug.Log, level loads
@@ -213,8 +213,8 @@ namespace UnityEngine
 		{
 			foreach (Invocation i in invokes.Where(i => i.at <= Time.time).ToList())
 			{
-				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
-				if (i.owner.destroyed || i.owner.gameObject.destroyed) { invokes.Remove(i); continue; }
+				invokes.Remove(i);
+				if (i.owner.destroyed || i.owner.gameObject.destroyed) continue;
 				if (i.owner.gameObject.activeInHierarchy) Message(i.owner, i.method, new object[0], true);
 			}
 		}

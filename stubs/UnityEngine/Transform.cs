@@ -28,8 +28,6 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 		public void DetachChildren() { foreach (Transform c in children.ToList()) c.parent = null; }
 		public Transform Find(string path)
@@ -61,7 +59,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
