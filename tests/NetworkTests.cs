@@ -1,5 +1,6 @@
 // Multiplayer: this process is the game's server, started from the menu; raw TCP sockets speaking the
-// stand-in's line protocol (stubs/UnityEngine/NetworkTransport.cs) are the players who join it.
+// stand-in's line protocol (stubs/UnityEngine/NetworkTransport.cs) are the players who join it; for the Join list a
+// second host serves the game.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
