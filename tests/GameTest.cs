@@ -48,6 +48,12 @@ public abstract class GameTest
 	protected static void StartGame()
 	{
 		Load("01MainMenu");
+		StartFromTheMenu();
+	}
+
+	/// <summary>Start A Game on the menu that is up, until play begins.</summary>
+	protected static void StartFromTheMenu()
+	{
 		Click("Start A Game");
 		Xunit.Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the game did not begin");
 	}

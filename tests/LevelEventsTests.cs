@@ -100,8 +100,7 @@ public class LevelEventsTests : GameTest
 		UnityEngine.Random.InitState(1);
 		Load("01MainMenu");
 		Game.inst.pprefsGameDifficulty = difficulty; // the demo's menu sets Beginner and shows no choice
-		Click("Start A Game");
-		Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the game did not begin");
+		StartFromTheMenu();
 		Assert.Equal(difficulty, Game.inst.pprefsGameDifficulty);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(BomberCommandLogic)));
 

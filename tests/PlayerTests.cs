@@ -16,7 +16,7 @@ public class PlayerTests : GameTest
 		StandIn.Hold("e");
 		StandIn.Run(1);
 		StandIn.Release("e");
-		Assert.Equal(70, Player.power, 0);
+		Assert.Equal(70.4, Player.power, 1); // 20 a second for the frame it went down and the second it was held
 		StandIn.Press("Fire1");
 		GenericProjectileLogic shell = (GenericProjectileLogic)UnityEngine.Object.FindObjectOfType(typeof(GenericProjectileLogic));
 		Assert.NotNull(shell);
@@ -42,8 +42,7 @@ public class PlayerTests : GameTest
 		Click("Save and Return");
 		Assert.Contains("pprefsIM5=taunt 5", File.ReadAllLines(Environment.GetEnvironmentVariable("TW_PREFS")));
 
-		Click("Start A Game");
-		Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the game did not begin");
+		StartFromTheMenu();
 		for (int i = 1; i <= 5; i++)
 		{
 			StandIn.Press((i + 2).ToString());
@@ -58,8 +57,7 @@ public class PlayerTests : GameTest
 		Click("Options");
 		Click("Control Turret With Mouse");
 		Click("Game Setup");
-		Click("Start A Game");
-		Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the game did not begin");
+		StartFromTheMenu();
 		float heading = Player.turret.eulerAngles.y, pitch = Player.barrelAngle;
 		StandIn.SetAxis("Horizontal", 1);
 		StandIn.Run(0.5f);
