@@ -64,19 +64,20 @@ public static class Program
 			case "axis":
 				// the name may hold spaces ("Mouse X"): the value and the seconds are the last two words
 				string[] v = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-				if (v.Length < 3) return false;
+				if (v.Length < 3 || !Number(v[v.Length - 2], out float value) || !Number(v[v.Length - 1], out float seconds)) return false;
 				string axis = string.Join(" ", v.Take(v.Length - 2));
-				StandIn.SetAxis(axis, float.Parse(v[v.Length - 2], CultureInfo.InvariantCulture));
-				StandIn.Run(float.Parse(v[v.Length - 1], CultureInfo.InvariantCulture));
+				StandIn.SetAxis(axis, value);
+				StandIn.Run(seconds);
 				StandIn.SetAxis(axis, 0);
 				break;
 			case "mouse":
-				if (w.Length < 3) return false;
-				Input.mousePosition = new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0);
+				if (w.Length < 3 || !Number(w[1], out float x) || !Number(w[2], out float y)) return false;
+				Input.mousePosition = new Vector3(x, y, 0);
 				StandIn.Step();
 				break;
 			case "wait":
-				StandIn.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+				if (!Number(rest, out float wait)) return false;
+				StandIn.Run(wait);
 				break;
 			case "list":
 				foreach (GameObject g in UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Select(x => x.gameObject))
@@ -86,6 +87,8 @@ public static class Program
 		}
 		return true;
 	}
+
+	static bool Number(string s, out float f) { return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f); }
 
 	static void Print()
 	{

@@ -291,7 +291,7 @@ public class Game : MonoBehaviour
 
 				string paddedName;
 				if (turret.name.Length > 14)
-					paddedName = turret.name.Substring(0, 13);
+					paddedName = turret.name.Substring(0, 14);
 				else
 					paddedName = turret.name + padSpace(14 - turret.name.Length);
 
@@ -530,6 +530,8 @@ public class Game : MonoBehaviour
 		gamePaused = false;
 		runGameTimer = false;
 		gameOver = true;
+		if (Network.isClient)
+			outOfTime = timeLeft < 1 && pprefsGameDifficulty == 1;	// the timer as the server syncs it
 		Screen.showCursor = true;
 		Screen.lockCursor = false;
 
@@ -696,9 +698,9 @@ public class Game : MonoBehaviour
 			{
 				isClaytons = false;
 				beginPlay = false;
-				Network.Disconnect();
 				if (Network.isServer)
 					MasterServer.UnregisterHost();
+				Network.Disconnect();
 				endGame = false;
 			}
 			showGlobalAlert = false;
@@ -1036,7 +1038,7 @@ public class Game : MonoBehaviour
 	{
 		if (Network.isServer)
 			SetIconNow(which);
-		networkView.RPC("SetIconNow", RPCMode.All, which);
+		networkView.RPC("SetIconNow", Network.isServer ? RPCMode.Others : RPCMode.All, which);
 	}
 
 	[RPC]
@@ -1057,7 +1059,7 @@ public class Game : MonoBehaviour
 	{
 		if (Network.isServer)
 			ResetIconNow(which);
-		networkView.RPC("ResetIconNow", RPCMode.All, which);
+		networkView.RPC("ResetIconNow", Network.isServer ? RPCMode.Others : RPCMode.All, which);
 	}
 
 	[RPC]

@@ -85,9 +85,9 @@ public class BomberDamageControl : MonoBehaviour
     [RPC]
     public void CreateExplosion(Vector3 pos, Quaternion rot)
     {
-        if (Game.inst.pbsSmokeAndFire && (bool)this.explosion)
+        if ((bool)this.explosion)
         {
-            UnityEngine.Object.Instantiate(this.explosion, pos, rot);
+            if (Game.inst.pbsSmokeAndFire) UnityEngine.Object.Instantiate(this.explosion, pos, rot);
             Collider[] array = Physics.OverlapSphere(pos, this.explosionRadius);
             Vector3 closestPoint = default(Vector3);
             float distance = default(float);

@@ -348,6 +348,8 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 		public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+		/// <summary>Lerp the short way round, in degrees.</summary>
+		public static float LerpAngle(float a, float b, float t) { float d = Repeat(b - a, 360f); return a + (d > 180f ? d - 360f : d) * Clamp01(t); }
 		public static float MoveTowards(float current, float target, float maxDelta) =>
 			Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 		/// <summary>t wrapped into [0, length).</summary>

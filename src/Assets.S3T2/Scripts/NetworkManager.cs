@@ -45,6 +45,7 @@ public class NetworkManager : MonoBehaviour {
 	private bool waitingForAllPlayers = false;
 	private bool gameStartedError = false;
 	private string ingameServerFBTxt = "Waiting For All Players To Finish Their Setup\n\nHit ESCAPE to abort";
+	private List<NetworkPlayer> acceptedPlayers = new List<NetworkPlayer>();	// the clients counted in playerCount
 	
 	//on load of level this awake function will setup the net group of players (1)...
 	public void Awake() {
@@ -218,9 +219,11 @@ public class NetworkManager : MonoBehaviour {
 			SoundManager.instSM.PlayMenuSoundFX("playerConnected");
 			playerCount += 1;
 			if(playerCount > Game.inst.pprefsNumberPlayers) {
+				playerCount -= 1;
 				networkView.RPC("YouCannotConnect", p, "Server is full! Please try another server.");
 			}
 			else {
+				acceptedPlayers.Add(p);
 				networkView.RPC("YouCanConnect", p, "Server has accepted your connection! Now please wait while server waits for other players or finishes its setup\n");
 			}
 		}
@@ -347,6 +350,7 @@ public class NetworkManager : MonoBehaviour {
 	
 	//when server is initialised send a message back up to the server
 	public void OnServerInitialized() {
+		acceptedPlayers.Clear();
 		boxText = boxText + "Server initialized and ready\n";
 	}
 	
@@ -411,9 +415,10 @@ public class NetworkManager : MonoBehaviour {
 	
 	//got to handle the case when some clients disconnect...
 	public void OnPlayerDisconnected(NetworkPlayer np){
-        if(Game.inst.playerTurretCount > 1) {
+		if(!acceptedPlayers.Remove(np)) return;	// a refused client was never counted
+        if(!servedGameStarted || Game.inst.playerTurretCount > 1) {
 			playerCount -= 1; 
-			Game.inst.playerTurretCount -= 1;	
+			if(servedGameStarted) Game.inst.playerTurretCount -= 1;	
 			connectionCount -= 1;
 			boxText2 = "Number of clients left to join: "+ (Game.inst.pprefsNumberPlayers - connectionCount + 1) +"\n";
 			if(servedGameStarted) {

@@ -44,7 +44,7 @@ public class Expando : MonoBehaviour
 	{
 		while (renderer.material.color.a > 0)
 		{
-			float newAlpha = renderer.material.color.a - fadeRate * Time.time;
+			float newAlpha = renderer.material.color.a - fadeRate * Time.deltaTime;
 			Color fadedColor = renderer.material.color;
 			fadedColor.a = newAlpha;
 			renderer.material.color = fadedColor;

@@ -16,7 +16,7 @@ public class FadeOutSmoke : MonoBehaviour
 
 	public void BurnOut()
 	{
-		foreach (ParticleEmitter emitter in UnityEngine.Object.FindObjectsOfType(typeof(ParticleEmitter)))
+		foreach (ParticleEmitter emitter in GetComponentsInChildren(typeof(ParticleEmitter)))
 		{
 			StartCoroutine_Auto(FadeOutEmitter(emitter));
 		}

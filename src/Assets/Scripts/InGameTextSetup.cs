@@ -65,7 +65,7 @@ public class InGameTextSetup : MonoBehaviour
                         if ((hit.transform.root.tag.IndexOf("Player") > -1) || (hit.transform.root.tag.IndexOf("CPU") > -1))
                         {
                             float num2 = Vector3.Distance(this.cam.transform.position, to);
-                            if (this.oldDist > num2)
+                            if (this.oldDist >= num2)
                             {
                                 this.oldDist = num2;
                                 this.guiText.enabled = true;
@@ -87,6 +87,7 @@ public class InGameTextSetup : MonoBehaviour
                             }
                             else
                             {
+                                this.oldDist = num2;
                                 this.guiText.enabled = false;
                             }
                         }

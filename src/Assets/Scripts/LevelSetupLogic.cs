@@ -186,7 +186,6 @@ public class LevelSetupLogic : MonoBehaviour
 
     public void SpawnPlayerTurret(Transform t, int groupID)
     {
-        Transform transform = this.PickASpot(0);
         this.playerClone = (Transform) Network.Instantiate(Game.inst.playerTurrets[Game.inst.pprefsWhichTurret], new Vector3(t.position.x, t.position.y - this.turretPlacementDepth, t.position.z), t.rotation, groupID);
     }
 

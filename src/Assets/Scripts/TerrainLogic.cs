@@ -47,6 +47,7 @@ public class TerrainLogic : MonoBehaviour
 		mesh.vertices = vertices;
 		mesh.RecalculateNormals();
 		mesh.RecalculateBounds();
+		((MeshCollider)GetComponent(typeof(MeshCollider))).sharedMesh = null;	// the same mesh again would not rebuild it
 		((MeshCollider)GetComponent(typeof(MeshCollider))).sharedMesh = mesh;
 	}
 

@@ -60,7 +60,7 @@ public class WPSetup : MonoBehaviour
     {
         if (this.randomiseAroundCenter)
         {
-            this.transform.localPosition = this.RandomPlayerPlacement(this.transform.localPosition);
+            this.transform.position = this.RandomPlayerPlacement(this.transform.position);
             if (this.isTurretWP)
             {
                 this.transform.localRotation = Quaternion.identity;
@@ -74,9 +74,9 @@ public class WPSetup : MonoBehaviour
             localEulerAngles.y = num;
             this.transform.localEulerAngles = localEulerAngles;
         }
-        else if (Physics.Raycast(this.transform.localPosition, Vector3.down, out this.hit))
+        else if (Physics.Raycast(this.transform.position, Vector3.down, out this.hit))
         {
-            this.transform.localPosition = new Vector3(this.hit.point.x, this.hit.point.y + this.yPos, this.hit.point.z);
+            this.transform.position = new Vector3(this.hit.point.x, this.hit.point.y + this.yPos, this.hit.point.z);
             if (this.isTurretWP)
             {
                 this.transform.localRotation = Quaternion.identity;
@@ -115,7 +115,7 @@ public class WPSetup : MonoBehaviour
                 str = this.hit.collider.tag;
             }
         }
-        if (num3 >= 100)
+        if (str != "terrain")
         {
             return zone;
         }

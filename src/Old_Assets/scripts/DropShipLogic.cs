@@ -127,42 +127,43 @@ public class DropShipLogic : MonoBehaviour
 		while( !foundOne )
 		{
 			yield return null;
+			hitAngle = 90;	// a miss moves the ray on, as a steep spot does
 			if ( Physics.Raycast(way, Vector3.down, out hit) )
 			{
 				hitAngle = (int)Vector3.Angle(hit.normal, normDown);
-				if ( hitAngle < 33 && hit.transform.tag.IndexOf("terrain") != -1 )
+			}
+			if ( hitAngle < 33 && hit.transform.tag.IndexOf("terrain") != -1 )
+			{
+				foundOne = true;
+			}
+			else
+			{
+				tryNum++;
+				dir = (int)Random.Range((int)1, (int)10);
+				xx = (int)Random.Range((int)1, (int)10);
+				if ( xx < 6 )
 				{
-					foundOne = true;
-				}
-				else
-				{
-					tryNum++;
-					dir = (int)Random.Range((int)1, (int)10);
-					xx = (int)Random.Range((int)1, (int)10);
-					if ( xx < 6 )
+					if ( dir < 6 )
 					{
-						if ( dir < 6 )
-						{
-							b -= 2;
-						}
-						else
-						{
-							yy -= 2;
-						}
+						b -= 2;
 					}
 					else
 					{
-						if ( dir < 6 )
-						{
-							b += 2;
-						}
-						else
-						{
-							yy += 2;
-						}
+						yy -= 2;
 					}
-					way = (Vector3)new Vector3(dropFrom.x + b, dropFrom.y, dropFrom.z + yy);
 				}
+				else
+				{
+					if ( dir < 6 )
+					{
+						b += 2;
+					}
+					else
+					{
+						yy += 2;
+					}
+				}
+				way = (Vector3)new Vector3(dropFrom.x + b, dropFrom.y, dropFrom.z + yy);
 			}
 		}
 		dropTo = (Vector3)hit.point;

@@ -170,9 +170,9 @@ public class MainPanoCameraLogic : MonoBehaviour
 		{
 			myTurretsBrain.ResetInCameraGfx();
 			trackingPosition = (Transform)lastTrackingPosition;
+			myTurretsBrain.SetShite();
+			myTurretsBrain.camAtBarrel = true;
 		}
-		myTurretsBrain.SetShite();
-		myTurretsBrain.camAtBarrel = true;
 		Game.inst.projectileInFlight = false;
 		yield break;
 	}

@@ -74,11 +74,11 @@ public class DropshipDamageControl : MonoBehaviour
 	[RPC]
 	public void CreateExplosion(Vector3 pos, Quaternion rot)
 	{
-		if (!Game.inst.pbsSmokeAndFire || !explosion)
+		if (!explosion)
 		{
 			return;
 		}
-		UnityEngine.Object.Instantiate(explosion, pos, rot);
+		if (Game.inst.pbsSmokeAndFire) UnityEngine.Object.Instantiate(explosion, pos, rot);
 		Collider[] hits = Physics.OverlapSphere(pos, explosionRadius);
 		Vector3 closestPoint = default(Vector3);
 		float distance = default(float);

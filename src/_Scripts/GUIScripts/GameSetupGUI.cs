@@ -132,6 +132,7 @@ using UnityEngine;
  	Texture2D tabOverlay; // which tab overlay do we want to show from the two union tabs?
 	string whichHS = "highscores"; // Edited by tabs, so we can control which id to send to the hs loader
 	float probeTimer = 0.0f; // setup a timer on the connection tester logic
+	float timerDoProbeAgain = 0f;
 	string alertText = string.Empty; // text to display when an alert is fired in dialog
  	bool showAlert = false; // display the alert dialog
  	bool showPWAlert = false; // show password alert dialog?
@@ -263,7 +264,7 @@ using UnityEngine;
 	  
 	  // Dialogs
 	  if (quitDialog == true) Game.inst.largeDialog = GUI.Window(0, Game.inst.largeDialog, id => DoQuitDialog(), "Quit Turret Wars?"); // moveable dialog
-	  if (showAlert) GUI.Window(0, new Rect(Screen.width/2-250, Screen.height/2-120,500,220), id => DoAlertDialog(), "Alert!");
+	  if (showAlert) GUI.Window(1, new Rect(Screen.width/2-250, Screen.height/2-120,500,220), id => DoAlertDialog(), "Alert!");
 	 }
 	}
 	
@@ -1111,7 +1112,6 @@ using UnityEngine;
 		turrets[0].SetActiveRecursively(true);
 	}
 	public IEnumerator TestOurConnection() {
-		float timerDoProbeAgain = 0f;
 		probeTimer += Time.deltaTime;
 		natCapable = UnityEngine.Network.TestConnection();			 
 		switch (natCapable) {

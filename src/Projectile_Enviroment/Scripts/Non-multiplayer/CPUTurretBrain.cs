@@ -408,7 +408,7 @@ public class CPUTurretBrain : MonoBehaviour
 			case 1:
 				if(dstToTarget<=15)
 				{
-				 	pitch = 45;
+				 	pitch = 45 * Mathf.Deg2Rad;
 				}else{	
 					pitch = Mathf.Atan(lookOut.position.y/dstToTarget);
 					
@@ -510,9 +510,9 @@ public class CPUTurretBrain : MonoBehaviour
 		{
 			t2-=Time.deltaTime;
 			pitchAngle = (int)Mathf.Clamp(pitchAngle,360-maxPitchAngle,360);
-			float pitch = Mathf.Lerp(barrel.localEulerAngles.x,
+			float pitch = Mathf.LerpAngle(barrel.localEulerAngles.x,
 												pitchAngle, 
-												rotTime/t);
+												1 - t2/t);
 			Vector3 b;
 			b = barrel.localEulerAngles;
 			b.x=pitch;
@@ -536,7 +536,7 @@ public class CPUTurretBrain : MonoBehaviour
 			{
 				targetGO = go;
 				smlDist = dist;
-			}else{
+			}else if(smlDist == smallestDist){	// none near yet: a random one
 				targetGO = (GameObject)goes[UnityEngine.Random.Range(0,goes.length)];
 			}
 		}

@@ -209,7 +209,7 @@ public class HomingMissileLogic : MonoBehaviour
 	}
 	public void SelectTarget()
 	{
-		if (closetFound)
+		if (closetFound || painted)
 		{
 			GameObject close_enemy = FindClosestEnemy();
 			if (close_enemy != null)
