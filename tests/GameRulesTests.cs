@@ -85,9 +85,10 @@ public class GameRulesTests : GameTest
 	}
 
 	[Fact]
-	public void ACPUTurretIsDamagedThroughItsRPCAndShowsItsBurntTexture()
+	public void ACPUTurretIsDamagedThroughItsRPCAndShowsItsBurntTextureAndFire()
 	{
 		StartGame();
+		CeaseFire();
 		GameObject cpu = CPUs[0];
 		CPUDamageControl armour = (CPUDamageControl)cpu.GetComponent(typeof(CPUDamageControl));
 		PlayerHits(cpu, 60);
@@ -95,5 +96,16 @@ public class GameRulesTests : GameTest
 		Assert.EndsWith("_burnt", armour.turretTex.material.mainTexture.name);
 		StandIn.Step();
 		Assert.True(cpu != null);
+
+		// its fire burns on while the smoke of another, destroyed, burns out (10 s) and goes (20 s)
+		ParticleEmitter fire = (ParticleEmitter)GameObject.Find("OnFire(Clone)").GetComponent(typeof(ParticleEmitter));
+		PlayerHits(CPUs[1], 100);
+		StandIn.Step();
+		ParticleEmitter smoke = (ParticleEmitter)GameObject.Find("Smoke(Clone)").GetComponent(typeof(ParticleEmitter));
+		StandIn.Run(10.5f);
+		Assert.True(smoke.minEmission < 1);
+		Assert.Equal(10, fire.minEmission);
+		StandIn.Run(10);
+		Assert.True(smoke == null);
 	}
 }

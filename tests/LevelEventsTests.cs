@@ -84,8 +84,10 @@ public class LevelEventsTests : GameTest
 		Assert.True(RunUntil(() => brain.bomberBody.localScale.x >= brain.localObjScale
 			&& Turrets.Any(t => Falloff(t, bomber.transform.position, 60, 120) > 0), 20));
 		Vector3 flying = Vector3.zero;
+		Game.inst.pbsSmokeAndFire = false; // the blast hurts as much with the smoke and fire effects off, only unseen
 		Rigidbody shell = PlayersShellOnto(bomber.transform.position, 4);
 		AssertBlastDamage(() => !shell, () => flying, 60, () => flying = bomber.transform.position);
+		Assert.Null(GameObject.Find("BigExplosion(Clone)"));
 		Assert.True(bomber == null);
 		Assert.False(Game.inst.bomberLaunched);
 		Assert.Equal(1, Convert.ToInt32(Game.inst.scoreAndStats["bombers"]));
@@ -122,6 +124,25 @@ public class LevelEventsTests : GameTest
 		int count = Game.inst.cpuTurretCount;
 		StandIn.Step();
 		Assert.Equal(count + 1, Game.inst.cpuTurretCount);
+	}
+
+	[Fact]
+	public void ADropshipShotDownBlowsUpDamagingTheTurretsWithFalloffAlsoWithTheSmokeAndFireEffectsOff()
+	{
+		StartGame();
+		CeaseFire();
+		Game.inst.pbsSmokeAndFire = false;
+		Transform ship = (Transform)Network.Instantiate(Prefabs.Dropship, CPUs[0].transform.position + Vector3.up * 6, Quaternion.identity, 0);
+		DropshipDamageControl damage = (DropshipDamageControl)ship.GetComponent(typeof(DropshipDamageControl));
+		Vector3 at = Vector3.zero;
+		// a shell's hit: 60 on Beginner, none at 120
+		AssertBlastDamage(() => ship == null, () => at, 60, () =>
+		{
+			if (at != Vector3.zero) return;
+			at = ship.position;
+			damage.ApplyingDamage(100, new UnityScript.Lang.Array(Game.igID, Game.inst.pprefsUserName), true);
+		});
+		Assert.Null(GameObject.Find("BigExplosion(Clone)"));
 	}
 
 	[Fact]

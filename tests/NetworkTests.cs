@@ -1,6 +1,6 @@
 // Multiplayer: this process is the game's server, started from the menu; raw TCP sockets speaking the
-// stand-in's line protocol (stubs/UnityEngine/NetworkTransport.cs) are the players who join it; for the Join list a
-// second host serves the game.
+// stand-in's line protocol (stubs/UnityEngine/NetworkTransport.cs) are the players who join it, or a second host
+// is; for the Join list a second host serves the game.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -78,19 +78,76 @@ public class NetworkTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void APlayerWhoLeavesTheLobbyFreesItsPlaceAndIsNotWaitedForAtTheStart()
+	{
+		StartLanServerForOneHuman();
+		// Ann joins, announces herself as the game's client does, and leaves before the start
+		List<string> ann = Join(25001, l => l.Any(x => x.Contains("YouCanConnect")));
+		string[] accepted = ann.First(x => x.Contains("YouCanConnect")).Split('\t');
+		new StreamWriter(sockets[0].GetStream()) { AutoFlush = true, NewLine = "\n" }.WriteLine(string.Join("\t", "rpc", accepted[1], accepted[2],
+			"AnnounceToServer", (int)RPCMode.Server, -1, "n:", ann[0].Split('\t')[1], "s:Ann"));
+		Assert.True(RunUntil(() => Shows("Ann has connected to me"), 2));
+		sockets[0].Close();
+		StandIn.Run(0.5f);
+
+		// her place is free for the next, who leaves too; the game then starts without them
+		Assert.Contains(Join(25001, l => l.Any(x => x.Contains("Connect\t"))), x => x.Contains("Server has accepted your connection!"));
+		sockets[1].Close();
+		StandIn.Run(0.5f);
+		Click("Start Game...");
+		Assert.True(RunUntil(() => Game.inst.beginPlay, 30), "the server waited for a player who had left");
+	}
+
+	/// <summary>A second host, another player on this machine, given these commands; its output goes to the list given.</summary>
+	static Process AnotherHost(List<string> output, params string[] commands)
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
+		start.Environment["TW_PREFS"] = Path.Combine(Path.GetTempPath(), "tw_test_" + Guid.NewGuid().ToString("N") + ".txt");
+		Process host = Process.Start(start);
+		host.OutputDataReceived += (o, e) => { if (output != null && e.Data != null) lock (output) output.Add(e.Data); };
+		host.BeginOutputReadLine();
+		foreach (string command in commands) host.StandardInput.WriteLine(command);
+		return host;
+	}
+
+	/// <summary>Runs frames here, and as many in the other host, until the condition holds.</summary>
+	static bool RunBothUntil(Process other, Func<bool> condition, float seconds)
+	{
+		return RunUntil(() => { other.StandardInput.WriteLine("wait 0.02"); Thread.Sleep(2); return condition(); }, seconds);
+	}
+
+	[Fact]
+	public void AClientToldTheGameIsOverWhenTheServersTimeRunsOutShowsOutOfTime()
+	{
+		StartLanServerForOneHuman();
+		List<string> output = new List<string>();
+		Process client = AnotherHost(output, "click Join A Game", "click Switch To Local/LAN Game", "type 13 127.0.0.1", "click Connect To Server");
+		try
+		{
+			Assert.True(RunBothUntil(client, () => Shows("has connected to me"), 20), "the client did not join");
+			Click("Start Game...");
+			Assert.True(RunBothUntil(client, () => Game.inst.runGameTimer, 30), "the game did not begin");
+			CeaseFire();
+			Game.inst.timeLeft = 2;
+			Assert.True(RunBothUntil(client, () => Game.inst.gameOver, 5));
+			RunBothUntil(client, () => false, 3);
+			client.StandardInput.Close();
+			client.WaitForExit(10000);
+			Assert.Contains(output, l => l.Contains("<gameover_outoftime>"));
+			Assert.DoesNotContain(output, l => l.Contains("<gameover_lastturret>"));
+		}
+		finally { if (!client.HasExited) client.Kill(); }
+	}
+
+	[Fact]
 	public void TheJoinListShowsTheServersRegisteredWithTheMasterServer()
 	{
 		string file = Path.Combine(Path.GetTempPath(), "tw_ms_" + Guid.NewGuid().ToString("N") + ".txt");
 		Environment.SetEnvironmentVariable("TW_MASTERSERVER", file);
 		// another host on this machine, Bob's, serves an internet game for one human
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
-		start.Environment["TW_PREFS"] = Path.Combine(Path.GetTempPath(), "tw_test_" + Guid.NewGuid().ToString("N") + ".txt");
-		Process server = Process.Start(start);
+		Process server = AnotherHost(null, "type 11 Bob", "click Change", "click 16", "click Save and Return", "click Start A Game", "wait 0.1");
 		try
 		{
-			server.BeginOutputReadLine();
-			foreach (string command in new[] { "type 11 Bob", "click Change", "click 16", "click Save and Return", "click Start A Game", "wait 0.1" })
-				server.StandardInput.WriteLine(command);
 			Load("01MainMenu");
 			Click("Join A Game");
 			Assert.True(RunUntil(() => { Thread.Sleep(10); return Shows("Bob's game, lvl: Canyons"); }, 10), "the join list did not show Bob's game");

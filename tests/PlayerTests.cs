@@ -113,7 +113,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void ThePlayersDeathCreditsTheKiller()
+	public void ThePlayersDeathCreditsTheKillerAndTheOverviewLabelsTheTurretsInSight()
 	{
 		StartGame();
 		string me = GameObject.FindWithTag("Me").name;
@@ -124,5 +124,10 @@ public class PlayerTests : GameTest
 		Assert.Null(GameObject.FindWithTag("Me"));
 		Assert.True(RunUntil(() => Shows("Name         Health"), 10), "no player list");
 		Assert.True(Shows("CPU01"));
+
+		// the camera flies up to its overview and stays there, labelling the turrets in its sight
+		StandIn.Run(10);
+		GUIText[] labels = CPUs.Select(c => (GUIText)c.GetComponentsInChildren(typeof(GUIText))[0]).ToArray();
+		Assert.Contains(labels, l => l.enabled && l.text == l.transform.root.name + "\nArmor: 100%");
 	}
 }
