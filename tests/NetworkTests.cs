@@ -88,7 +88,7 @@ public class NetworkTests : GameTest, IDisposable
 			"AnnounceToServer", (int)RPCMode.Server, -1, "n:", ann[0].Split('\t')[1], "s:Ann"));
 		Assert.True(RunUntil(() => Shows("Ann has connected to me"), 2));
 		sockets[0].Close();
-		StandIn.Run(0.5f);
+		Assert.True(RunUntil(() => { Thread.Sleep(5); return Shows("Number of clients left to join: 1"); }, 2));
 
 		// her place is free for the next, who leaves too; the game then starts without them
 		Assert.Contains(Join(25001, l => l.Any(x => x.Contains("Connect\t"))), x => x.Contains("Server has accepted your connection!"));
@@ -132,7 +132,8 @@ public class NetworkTests : GameTest, IDisposable
 			Assert.True(RunBothUntil(client, () => Game.inst.gameOver, 5));
 			RunBothUntil(client, () => false, 3);
 			client.StandardInput.Close();
-			client.WaitForExit(10000);
+			Assert.True(client.WaitForExit(30000));
+			client.WaitForExit(); // and its output read to the end
 			Assert.Contains(output, l => l.Contains("<gameover_outoftime>"));
 			Assert.DoesNotContain(output, l => l.Contains("<gameover_lastturret>"));
 		}
