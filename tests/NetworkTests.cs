@@ -28,8 +28,13 @@ public class NetworkTests : GameTest, IDisposable
 		TcpClient t = new TcpClient();
 		t.Connect(IPAddress.Loopback, port);
 		sockets.Add(t);
-		new StreamWriter(t.GetStream()) { AutoFlush = true, NewLine = "\n" }.WriteLine("hello\t");
+		Send(t, "hello", "");
 		return Read(t, until);
+	}
+	/// <summary>One line of the protocol, its fields joined by tabs.</summary>
+	static void Send(TcpClient t, params object[] fields)
+	{
+		new StreamWriter(t.GetStream()) { AutoFlush = true, NewLine = "\n" }.WriteLine(string.Join("\t", fields));
 	}
 	static List<string> Read(TcpClient t, Func<List<string>, bool> until)
 	{
@@ -84,8 +89,7 @@ public class NetworkTests : GameTest, IDisposable
 		// Ann joins, announces herself as the game's client does, and leaves before the start
 		List<string> ann = Join(25001, l => l.Any(x => x.Contains("YouCanConnect")));
 		string[] accepted = ann.First(x => x.Contains("YouCanConnect")).Split('\t');
-		new StreamWriter(sockets[0].GetStream()) { AutoFlush = true, NewLine = "\n" }.WriteLine(string.Join("\t", "rpc", accepted[1], accepted[2],
-			"AnnounceToServer", (int)RPCMode.Server, -1, "n:", ann[0].Split('\t')[1], "s:Ann"));
+		Send(sockets[0], "rpc", accepted[1], accepted[2], "AnnounceToServer", (int)RPCMode.Server, -1, "n:", ann[0].Split('\t')[1], "s:Ann");
 		Assert.True(RunUntil(() => Shows("Ann has connected to me"), 2));
 		sockets[0].Close();
 		Assert.True(RunUntil(() => { Thread.Sleep(5); return Shows("Number of clients left to join: 1"); }, 2));
