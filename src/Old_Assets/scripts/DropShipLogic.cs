@@ -18,7 +18,7 @@ public class DropShipLogic : MonoBehaviour
 	
 	public DropShipLogic()
 	{
-		dropshipGroundOffset = (float)1.500000f;
+		dropshipGroundOffset = 1.5f;
 	}
 	
 	public  virtual void Awake()
@@ -43,7 +43,7 @@ public class DropShipLogic : MonoBehaviour
 	{
 		float descendSpeed = (float)0.001f;
 		sp = (Transform)transform.Find("Sphere");
-		yield return new WaitForSeconds((float)Random.Range((int)2, (int)6));
+		yield return new WaitForSeconds(Random.Range(2, 6));
 		while( Vector3.Distance(dropTo, transform.position) > dropshipGroundOffset )
 		{
 			transform.position = Vector3.Lerp(transform.position, dropTo, Time.deltaTime * 1);
@@ -62,7 +62,7 @@ public class DropShipLogic : MonoBehaviour
 			descendSpeed += 0.0012f;
 			yield return null;
 		}
-		for ( int i = (int)0; i < (int)10; i++ )
+		for ( int i = 0; i < 10; i++ )
 		{
 			float scaleX = transform.localScale.x - 0.05f;
 			Vector3 scale = transform.localScale;
@@ -85,41 +85,41 @@ public class DropShipLogic : MonoBehaviour
 	
 	public  virtual IEnumerator GetDropTo()
 	{
-		int xo = (int)0;
-		int zo = (int)0;
-		int b = (int)0;
+		int xo = 0;
+		int zo = 0;
+		int b = 0;
 		RaycastHit hit = default(RaycastHit);
-		int xx = (int)0;
-		int yy = (int)0;
-		int dir = (int)0;
-		int tryNum = (int)1;
+		int xx = 0;
+		int yy = 0;
+		int dir = 0;
+		int tryNum = 1;
 		bool foundOne = false;
-		Vector3 normDown = (Vector3)transform.TransformDirection(Vector3.up);
-		int hitAngle = (int)90;
+		Vector3 localUp = transform.TransformDirection(Vector3.up);
+		int hitAngle = 90;
 		Vector3 way = default(Vector3);
 		if ( Game.inst.levels[Game.inst.pprefsWhichLevel].IndexOf("Monoliths") != -1 )
 		{
-			xo = (int)0;
-			zo = (int)0;
+			xo = 0;
+			zo = 0;
 		}
 		else
 		{
 			if ( Game.inst.levels[Game.inst.pprefsWhichLevel].IndexOf("Ring") != -1 )
 			{
-				xo = (int)0;
-				zo = (int)0;
+				xo = 0;
+				zo = 0;
 			}
 			else
 			{
 				if ( Game.inst.levels[Game.inst.pprefsWhichLevel].IndexOf("Lava") != -1 )
 				{
-					xo = (int)Random.Range((int)-5, (int)5);
-					zo = (int)Random.Range((int)-5, (int)5);
+					xo = Random.Range(-5, 5);
+					zo = Random.Range(-5, 5);
 				}
 				else
 				{
-					xo = (int)Random.Range((int)-12, (int)12);
-					zo = (int)Random.Range((int)-12, (int)12);
+					xo = Random.Range(-12, 12);
+					zo = Random.Range(-12, 12);
 				}
 			}
 		}
@@ -130,7 +130,7 @@ public class DropShipLogic : MonoBehaviour
 			hitAngle = 90;	// a miss moves the ray on, as a steep spot does
 			if ( Physics.Raycast(way, Vector3.down, out hit) )
 			{
-				hitAngle = (int)Vector3.Angle(hit.normal, normDown);
+				hitAngle = (int)Vector3.Angle(hit.normal, localUp);
 			}
 			if ( hitAngle < 33 && hit.transform.tag.IndexOf("terrain") != -1 )
 			{
@@ -139,8 +139,8 @@ public class DropShipLogic : MonoBehaviour
 			else
 			{
 				tryNum++;
-				dir = (int)Random.Range((int)1, (int)10);
-				xx = (int)Random.Range((int)1, (int)10);
+				dir = Random.Range(1, 10);
+				xx = Random.Range(1, 10);
 				if ( xx < 6 )
 				{
 					if ( dir < 6 )
@@ -178,39 +178,39 @@ public class DropShipLogic : MonoBehaviour
 	
 	public  virtual void SpawnNewTurret()
 	{
-		int rand = (int)Random.Range((int)1, (int)5);
-		Transform CPUPrefab = (Transform)null;
-		Transform NewCPU = (Transform)null;
+		int rand = Random.Range(1, 5);
+		Transform CPUPrefab = null;
+		Transform NewCPU = null;
 		switch ( rand )
 		{
 			case 1:
 			{
-				CPUPrefab = (Transform)cpuPrefab1;
+				CPUPrefab = cpuPrefab1;
 				break;
 			}
 			case 2:
 			{
-				CPUPrefab = (Transform)cpuPrefab2;
+				CPUPrefab = cpuPrefab2;
 				break;
 			}
 			case 3:
 			{
-				CPUPrefab = (Transform)cpuPrefab3;
+				CPUPrefab = cpuPrefab3;
 				break;
 			}
 			case 4:
 			{
-				CPUPrefab = (Transform)cpuPrefab4;
+				CPUPrefab = cpuPrefab4;
 				break;
 			}
 			default:
 			{
-				CPUPrefab = (Transform)cpuPrefab2;
+				CPUPrefab = cpuPrefab2;
 				break;
 			}
 		}
-		NewCPU = (Transform)(Network.Instantiate(CPUPrefab, dropTo, (Quaternion)transform.rotation, (int)0) as Transform);
-		NewCPU.name = (string)"DSCPU";
+		NewCPU = Network.Instantiate(CPUPrefab, dropTo, transform.rotation, 0) as Transform;
+		NewCPU.name = "DSCPU";
 		Network.Destroy(sp.gameObject);
 	}
 	
