@@ -37,14 +37,14 @@ public class MainPanoCameraLogic : MonoBehaviour
 	public MainPanoCameraLogic()
 	{
 		following = false;
-		sharpness = (float)10f;
+		sharpness = 10f;
 		flytime = (float)0f;
-		pauseDelay = (float)0.800000f;
-		startingWobbleDistance = (float)0.800000f;
-		distanceDecrease = (float)0.500000f;
+		pauseDelay = 0.8f;
+		startingWobbleDistance = 0.8f;
+		distanceDecrease = 0.5f;
 		wobbleSpeed = (float)55;
 		numberOfWobbles = (int)3;
-		tiltAmplifier = (float)1.800000f;
+		tiltAmplifier = 1.8f;
 		isHit = false;
 		hitTime = (float)0;
 		tiltHitTime = (float)0;
@@ -73,9 +73,9 @@ public class MainPanoCameraLogic : MonoBehaviour
 					transform.Translate((trackingPosition.position - startPos.position) * trackSpeed * Time.deltaTime);
 					transform.rotation = Quaternion.Lerp(startPos.rotation, trackingPosition.rotation, Time.deltaTime * trackSpeed);
 				}
-				float val = transform.position.y * 1f;
+				float camY = transform.position.y * 1f;
 				Vector3 camPos = transform.position;
-				camPos.y = val;
+				camPos.y = camY;
 				transform.position = camPos;
 			}
 			else
@@ -91,13 +91,13 @@ public class MainPanoCameraLogic : MonoBehaviour
 		{
 			float timer = ((Time.time - hitTime) * wobbleSpeed);
 			float tilt = ((Time.time - tiltHitTime) * wobbleSpeed);
-			float val = originalPosition + (Mathf.Sin(timer) * wobbleDistance);
+			float wobbleY = originalPosition + (Mathf.Sin(timer) * wobbleDistance);
 			Vector3 camLocalPos = transform.localPosition;
-			camLocalPos.y = val;
+			camLocalPos.y = wobbleY;
 			transform.localPosition = camLocalPos;
-			float val2 = originalTilt + (Mathf.Sin(tilt / (int)(numberOfWobbles * 2)) * tiltAmplifier);
+			float wobbleTilt = originalTilt + (Mathf.Sin(tilt / (numberOfWobbles * 2)) * tiltAmplifier);
 			Vector3 camAngles = transform.eulerAngles;
-			camAngles.z = val2;
+			camAngles.z = wobbleTilt;
 			transform.eulerAngles = camAngles;
 			if ( timer > Mathf.PI*2 )
 			{
@@ -107,13 +107,11 @@ public class MainPanoCameraLogic : MonoBehaviour
 				if ( wobbleNumber == 0 )
 				{
 					isHit = false;
-					float val3 = originalPosition;
 					Vector3 resetPos = transform.localPosition;
-					resetPos.y = val3;
+					resetPos.y = originalPosition;
 					transform.localPosition = resetPos;
-					float val4 = originalTilt;
 					Vector3 resetAngles = transform.eulerAngles;
-					resetAngles.z = val4;
+					resetAngles.z = originalTilt;
 					transform.eulerAngles = resetAngles;
 				}
 			}
@@ -134,7 +132,7 @@ public class MainPanoCameraLogic : MonoBehaviour
 		myTurretsBrain.camAtBarrel = false;
 		trackSpeed = (float)10f;
 		lastTrackingPosition = trackingPosition;
-		yield return new WaitForSeconds((float)0.200000f);
+		yield return new WaitForSeconds(0.2f);
 		if ( pos )
 		{
 			localPos = (Vector3)pos.transform.InverseTransformPoint(transform.position);
