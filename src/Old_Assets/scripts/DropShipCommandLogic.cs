@@ -34,12 +34,12 @@ public class DropShipCommandLogic : MonoBehaviour
 	{
 		if ( dropCount > 0 )
 		{
-			int rando = (int)Random.Range((int)10, (int)25);
+			int rando = Random.Range(10, 25);
 			yield return new WaitForSeconds((int)rando);
 			if ( Game.inst.beginPlay )
 			{
 				Transform bomber = (Transform)null;
-				bomber = (Transform)Network.Instantiate(dropship, startPos.position, (Quaternion)startPos.rotation, (int)0);
+				bomber = (Transform)Network.Instantiate(dropship, startPos.position, startPos.rotation, 0);
 				DropShipLogic dropShip = (DropShipLogic)bomber.GetComponent(typeof(DropShipLogic));
 				if ( (bool)dropShip )
 				{
