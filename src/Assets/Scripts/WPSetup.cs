@@ -69,9 +69,9 @@ public class WPSetup : MonoBehaviour
             {
                 this.transform.localRotation = Quaternion.FromToRotation(Vector3.up, this.hit.normal);
             }
-            float num = this.RandomHeading();
+            float heading = this.RandomHeading();
             Vector3 localEulerAngles = this.transform.localEulerAngles;
-            localEulerAngles.y = num;
+            localEulerAngles.y = heading;
             this.transform.localEulerAngles = localEulerAngles;
         }
         else if (Physics.Raycast(this.transform.position, Vector3.down, out this.hit))
@@ -85,9 +85,9 @@ public class WPSetup : MonoBehaviour
             {
                 this.transform.localRotation = Quaternion.FromToRotation(Vector3.up, this.hit.normal);
             }
-            float num2 = this.RandomHeading();
+            float heading = this.RandomHeading();
             Vector3 localAngles = this.transform.localEulerAngles;
-            localAngles.y = num2;
+            localAngles.y = heading;
             this.transform.localEulerAngles = localAngles;
         }
     }
@@ -95,22 +95,22 @@ public class WPSetup : MonoBehaviour
     public Vector3 RandomPlayerPlacement(Vector3 zone)
     {
         string str = " ";
-        float num = 0f;
-        float num2 = 0f;
-        Vector3 vector = new Vector3();
-        int num3 = 0;
-        while ((str != "terrain") && (num3 <= 100))
+        float offsetX = 0f;
+        float offsetZ = 0f;
+        Vector3 probe = new Vector3();
+        int tries = 0;
+        while ((str != "terrain") && (tries <= 100))
         {
-            vector = zone;
-            num3++;
+            probe = zone;
+            tries++;
             if (this.randomOffset > 0f)
             {
-                num = UnityEngine.Random.Range((float) (this.randomOffset * -1f), (float) this.randomOffset);
-                num2 = UnityEngine.Random.Range((float) (this.randomOffset * -1f), (float) this.randomOffset);
+                offsetX = UnityEngine.Random.Range(this.randomOffset * -1f, this.randomOffset);
+                offsetZ = UnityEngine.Random.Range(this.randomOffset * -1f, this.randomOffset);
             }
-            vector.x += num;
-            vector.z += num2;
-            if (Physics.Raycast(vector, Vector3.down, out this.hit, this.yPos * 2f))
+            probe.x += offsetX;
+            probe.z += offsetZ;
+            if (Physics.Raycast(probe, Vector3.down, out this.hit, this.yPos * 2f))
             {
                 str = this.hit.collider.tag;
             }
@@ -124,8 +124,7 @@ public class WPSetup : MonoBehaviour
 
     public float RandomHeading()
     {
-        float num = (float) UnityEngine.Random.Range(0, 360);
-        return num;
+        return UnityEngine.Random.Range(0, 360);
     }
 
     public void Main()
