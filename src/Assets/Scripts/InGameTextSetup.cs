@@ -53,41 +53,41 @@ public class InGameTextSetup : MonoBehaviour
                     Vector3 to = new Vector3(this.target.position.x, this.target.position.y + 1f, this.target.position.z);
                     if (Physics.Linecast(this.cam.transform.position, to, out hit, this.mask.value))
                     {
-                        int num = 0;
+                        int armour = 0;
                         if (this.armourer)
                         {
-                            num = this.armourer.armour;
+                            armour = this.armourer.armour;
                         }
                         else if (this.cpuArmourer)
                         {
-                            num = this.cpuArmourer.armour;
+                            armour = this.cpuArmourer.armour;
                         }
                         if ((hit.transform.root.tag.IndexOf("Player") > -1) || (hit.transform.root.tag.IndexOf("CPU") > -1))
                         {
-                            float num2 = Vector3.Distance(this.cam.transform.position, to);
-                            if (this.oldDist >= num2)
+                            float distance = Vector3.Distance(this.cam.transform.position, to);
+                            if (this.oldDist >= distance)
                             {
-                                this.oldDist = num2;
+                                this.oldDist = distance;
                                 this.guiText.enabled = true;
                                 if (this.playerTurretTxt)
                                 {
-                                    this.guiText.text = (this.turretsRealName + "\nArmor: " + Mathf.Clamp(num, 0, 100)) + "%";
+                                    this.guiText.text = (this.turretsRealName + "\nArmor: " + Mathf.Clamp(armour, 0, 100)) + "%";
                                 }
                                 else
                                 {
-                                    this.guiText.text = (((this.target.name + "\nArmor: ") + Mathf.Clamp(num, 0, 100)) + "%");
+                                    this.guiText.text = (((this.target.name + "\nArmor: ") + Mathf.Clamp(armour, 0, 100)) + "%");
                                 }
-                                Vector3 vector2 = this.cam.WorldToViewportPoint(to);
+                                Vector3 viewportPoint = this.cam.WorldToViewportPoint(to);
                                 Vector3 position = this.transform.position;
-                                position.x = vector2.x;
+                                position.x = viewportPoint.x;
                                 this.transform.position = position;
-                                Vector3 vector4 = this.transform.position;
-                                vector4.y = vector2.y + 0.09f;
-                                this.transform.position = vector4;
+                                Vector3 raisedPosition = this.transform.position;
+                                raisedPosition.y = viewportPoint.y + 0.09f;
+                                this.transform.position = raisedPosition;
                             }
                             else
                             {
-                                this.oldDist = num2;
+                                this.oldDist = distance;
                                 this.guiText.enabled = false;
                             }
                         }
