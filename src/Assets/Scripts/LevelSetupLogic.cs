@@ -209,38 +209,38 @@ public class LevelSetupLogic : MonoBehaviour
             Game.inst.isWind = false;
             return Vector3.zero;
         }
-        float maxWindAllowed = 0f;
-        float num2 = 0f;
-        float num3 = 0f;
+        float windX = 0f;
+        float windZ = 0f;
+        float windStrength = 0f;
         int pprefsGameDifficulty = Game.inst.pprefsGameDifficulty;
         switch (pprefsGameDifficulty)
         {
             case 2:
-                num3 = ((float) this.maxWindAllowed) * 0.2f;
+                windStrength = this.maxWindAllowed * 0.2f;
                 break;
 
             case 3:
-                num3 = ((float) this.maxWindAllowed) * 0.3f;
+                windStrength = this.maxWindAllowed * 0.3f;
                 break;
 
             case 4:
-                num3 = ((float) this.maxWindAllowed) * 0.4f;
+                windStrength = this.maxWindAllowed * 0.4f;
                 break;
         }
-        maxWindAllowed = num3 * 0.003f;
-        num2 = num3 * 0.003f;
+        windX = windStrength * 0.003f;
+        windZ = windStrength * 0.003f;
         int num4 = UnityEngine.Random.Range(1, 10);
         int num5 = UnityEngine.Random.Range(1, 10);
         if (num4 <= 5)
         {
-            maxWindAllowed = Mathf.Abs(maxWindAllowed) * -1f;
+            windX = Mathf.Abs(windX) * -1f;
         }
         if (num5 > 5)
         {
-            num2 = Mathf.Abs(num2) * -1f;
+            windZ = Mathf.Abs(windZ) * -1f;
         }
         Game.inst.isWind = true;
-        return new Vector3(maxWindAllowed, 0f, num2);
+        return new Vector3(windX, 0f, windZ);
     }
 
     public Transform bomberCommandGO;
