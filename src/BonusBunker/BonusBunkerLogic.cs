@@ -17,15 +17,13 @@ public class BonusBunkerLogic : MonoBehaviour
 
     public void ApplyingDamage(int damage, UnityScript.Lang.Array kn, bool directHit)
     {
-        BonusBunkerLogic obj = this;
-        obj.ResetShite();
+        ResetShite();
         Network.Destroy(this.gameObject);
     }
 
     public void ApplyingDamageDumb()
     {
-        BonusBunkerLogic obj = this;
-        obj.ResetShite();
+        ResetShite();
         Network.Destroy(this.gameObject);
     }
 
@@ -36,8 +34,7 @@ public class BonusBunkerLogic : MonoBehaviour
 
     public void BeenHit()
     {
-        BonusBunkerLogic obj = this;
-        obj.ApplyingDamageDumb();
+        ApplyingDamageDumb();
     }
 
     public void ResetShite()
