@@ -57,23 +57,22 @@ public class BomberCommandLogic : MonoBehaviour
 
     public void PlanNewBomberMission(int mode)
     {
-        BomberCommandLogic obj = this;
-        obj.bomberSentOnMission = false;
+        this.bomberSentOnMission = false;
         switch (mode)
         {
             case 1:
                 {
-                    obj.bomberTimer = (float)UnityEngine.Random.Range(5, 15);
+                    this.bomberTimer = UnityEngine.Random.Range(5, 15);
                     break;
                 }
             case 2:
                 {
-                    obj.bomberTimer = (float)UnityEngine.Random.Range(16, 50);
+                    this.bomberTimer = UnityEngine.Random.Range(16, 50);
                     break;
                 }
         }
-        obj.runBomberTimer = true;
-        obj.StartCoroutine_Auto(obj.SendBomberCountDown());
+        this.runBomberTimer = true;
+        this.StartCoroutine_Auto(this.SendBomberCountDown());
     }
 
     public IEnumerator SendBomberCountDown()
@@ -90,10 +89,9 @@ public class BomberCommandLogic : MonoBehaviour
                     {
                         this.bomberSentOnMission = true;
                         Transform direction = this.PickDirection();
-                        Transform newBomber = null;
-                        newBomber = (Transform)Network.Instantiate(this.bomber, direction.position, direction.rotation, 0);
+                        Transform newBomber = (Transform)Network.Instantiate(this.bomber, direction.position, direction.rotation, 0);
                         newBomber.name = "mrBomber";
-                        this.totalBomberSorties = checked(this.totalBomberSorties - 1);
+                        this.totalBomberSorties = this.totalBomberSorties - 1;
                         Game.inst.SetIcon("bomber");
                     }
                     this.runBomberTimer = false;
@@ -104,8 +102,7 @@ public class BomberCommandLogic : MonoBehaviour
 
     public Transform PickDirection()
     {
-        GameObject[] array = this.startPositions;
-        return array[RuntimeServices.NormalizeArrayIndex((System.Array)array, UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length((System.Array)this.startPositions)))].transform;
+        return this.startPositions[RuntimeServices.NormalizeArrayIndex(this.startPositions, UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(this.startPositions)))].transform;
     }
 
     public void Main()
