@@ -88,7 +88,7 @@ public class BomberDamageControl : MonoBehaviour
         if ((bool)this.explosion)
         {
             if (Game.inst.pbsSmokeAndFire) UnityEngine.Object.Instantiate(this.explosion, pos, rot);
-            Collider[] array = Physics.OverlapSphere(pos, this.explosionRadius);
+            Collider[] hitColliders = Physics.OverlapSphere(pos, this.explosionRadius);
             Vector3 closestPoint = default(Vector3);
             float distance = default(float);
             int difficulty = Game.inst.pprefsGameDifficulty;
@@ -112,30 +112,30 @@ public class BomberDamageControl : MonoBehaviour
             {
                 this.explosionDamage = 60f;
             }
-            for (int i = 0; i < ((System.Array)array).Length; i = checked(i + 1))
+            for (int i = 0; i < hitColliders.Length; i = i + 1)
             {
-                this.meTag = array[i].transform.tag;
+                this.meTag = hitColliders[i].transform.tag;
                 if ((this.meTag == "Player" || this.meTag == "CPU" || this.meTag == "Me"))
                 {
-                    closestPoint = array[i].ClosestPointOnBounds(pos);
+                    closestPoint = hitColliders[i].ClosestPointOnBounds(pos);
                     distance = Vector3.Distance(closestPoint, pos);
                     this.hitPoints = 1f - Mathf.Clamp01(distance / this.explosionRadius);
                     this.hitPoints *= this.explosionDamage;
                     this.hitPoints = Mathf.Round(this.hitPoints);
                     if ((this.meTag == "Player" || this.meTag == "Me"))
                     {
-                        this.enemyArmourer = (PlayerDamageControl)array[i].gameObject.GetComponent(typeof(PlayerDamageControl));
+                        this.enemyArmourer = (PlayerDamageControl)hitColliders[i].gameObject.GetComponent(typeof(PlayerDamageControl));
                         if ((bool)this.enemyArmourer)
                         {
-                            this.enemyArmourer.ApplyingDamageDumb(checked((int)Mathf.Round((float)this.hitPoints)), this.myNames);
+                            this.enemyArmourer.ApplyingDamageDumb((int)Mathf.Round(this.hitPoints), this.myNames);
                         }
                     }
                     else if (this.meTag == "CPU")
                     {
-                        this.enemyArmourerCPU = (CPUDamageControl)array[i].gameObject.GetComponent(typeof(CPUDamageControl));
+                        this.enemyArmourerCPU = (CPUDamageControl)hitColliders[i].gameObject.GetComponent(typeof(CPUDamageControl));
                         if ((bool)this.enemyArmourerCPU)
                         {
-                            this.enemyArmourerCPU.ApplyingDamageDumb(checked((int)Mathf.Round((float)this.hitPoints)), this.myNames);
+                            this.enemyArmourerCPU.ApplyingDamageDumb((int)Mathf.Round(this.hitPoints), this.myNames);
                         }
                     }
                 }
