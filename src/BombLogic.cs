@@ -68,20 +68,20 @@ public class BombLogic : MonoBehaviour
                 {
                     this.explosionDamage = 40f;
                 }
-                Collider[] array = Physics.OverlapSphere((Vector3)point, this.explosionRadius);
-                for (int i = 0; i < ((System.Array)array).Length; i = checked(i + 1))
+                Collider[] hitColliders = Physics.OverlapSphere((Vector3)point, this.explosionRadius);
+                for (int i = 0; i < hitColliders.Length; i = i + 1)
                 {
-                    this.meTag = array[i].transform.tag;
+                    this.meTag = hitColliders[i].transform.tag;
                     if ((this.meTag == "Player" || this.meTag == "CPU" || this.meTag == "Me"))
                     {
-                        Vector3 closestPoint = array[i].ClosestPointOnBounds((Vector3)point);
+                        Vector3 closestPoint = hitColliders[i].ClosestPointOnBounds((Vector3)point);
                         float distance = Vector3.Distance(closestPoint, (Vector3)point);
                         this.hitPoints = 1f - Mathf.Clamp01(distance / this.explosionRadius);
                         this.hitPoints *= this.explosionDamage;
                         this.hitPoints = Mathf.Round(this.hitPoints);
                         if ((this.meTag == "Player" || this.meTag == "Me"))
                         {
-                            damageReceiver = array[i].transform.gameObject.GetComponent(typeof(PlayerDamageControl));
+                            damageReceiver = hitColliders[i].transform.gameObject.GetComponent(typeof(PlayerDamageControl));
                             if (RuntimeServices.ToBool(damageReceiver))
                             {
                                 UnityRuntimeServices.Invoke(damageReceiver, "ApplyingDamage", new object[]
@@ -94,7 +94,7 @@ public class BombLogic : MonoBehaviour
                         }
                         else if (this.meTag == "CPU")
                         {
-                            damageReceiver = array[i].transform.gameObject.GetComponent(typeof(CPUDamageControl));
+                            damageReceiver = hitColliders[i].transform.gameObject.GetComponent(typeof(CPUDamageControl));
                             if (RuntimeServices.ToBool(damageReceiver))
                             {
                                 UnityRuntimeServices.Invoke(damageReceiver, "ApplyingDamage", new object[]
