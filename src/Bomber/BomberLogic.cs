@@ -84,7 +84,7 @@ public class BomberLogic : MonoBehaviour
             Vector3 direction = this.dropPoint.TransformDirection(Vector3.down);
             if (Physics.Raycast(this.dropPoint.position, direction, out groundHit, 200f) && groundHit.transform.tag.IndexOf("terrain") != -1)
             {
-                this.bombDropDelay = (float)UnityEngine.Random.Range(1, 4);
+                this.bombDropDelay = UnityEngine.Random.Range(1, 4);
                 this.OpenBombBayDoors();
                 this.bombardier.BombsAway(this.bombDropDelay);
                 this.bombDropped = true;
