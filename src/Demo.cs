@@ -21,9 +21,9 @@ public class Demo : MonoBehaviour
 
 	public void Awake()
 	{
-		guiButtonNext = checked(new Rect((float)(Screen.width / 2 - 50), (float)(Screen.height - 40), (float)100, (float)30));
-		guiButtonBuy = checked(new Rect((float)(Screen.width - 325), (float)(Screen.height - 40), (float)300, (float)30));
-		guiButtonPlay = new Rect((float)25, (float)checked(Screen.height - 40), (float)200, (float)30);
+		guiButtonNext = new Rect(Screen.width / 2 - 50, Screen.height - 40, 100f, 30f);
+		guiButtonBuy = new Rect(Screen.width - 325, Screen.height - 40, 300f, 30f);
+		guiButtonPlay = new Rect(25f, Screen.height - 40, 200f, 30f);
 	}
 
 	public void OnGUI()
@@ -34,12 +34,12 @@ public class Demo : MonoBehaviour
 			if (scrnCount == 0)
 			{
 				GetComponent<GUITexture>().texture = screens[1];
-				scrnCount = checked(scrnCount + 1);
+				scrnCount = scrnCount + 1;
 			}
 			else if (scrnCount == 1)
 			{
 				GetComponent<GUITexture>().texture = screens[2];
-				scrnCount = checked(scrnCount + 1);
+				scrnCount = scrnCount + 1;
 			}
 			else
 			{
