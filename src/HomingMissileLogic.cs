@@ -245,12 +245,11 @@ public class HomingMissileLogic : MonoBehaviour
 		}
 		GameObject closest = null;
 		float distance = Mathf.Infinity;
-		GameObject[] array0 = gos;
-		int index0 = 0;
-		int length0 = array0.Length;
-		for (; index0 < length0; index0 = checked(index0 + 1))
+		int i = 0;
+		int length = gos.Length;
+		for (; i < length; i++)
 		{
-			GameObject go = array0[index0];
+			GameObject go = gos[i];
 			float diff = Vector3.Distance(go.transform.position, transform.position);
 			if (diff < distance && !RuntimeServices.EqualityOperator(go.transform.root.name, shooterNames[0]))
 			{
