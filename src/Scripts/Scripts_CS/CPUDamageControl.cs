@@ -60,19 +60,19 @@ public class CPUDamageControl : MonoBehaviour
 
 	public void ApplyingDamage(int d, UnityScript.Lang.Array shooterNames, bool directHit)
 	{
-		string arg = Game.inst.StringBuilder(shooterNames);
+		string names = Game.inst.StringBuilder(shooterNames);
 		if (networkView)
 		{
-			networkView.RPC("ApplyDamage", RPCMode.All, d, arg);
+			networkView.RPC("ApplyDamage", RPCMode.All, d, names);
 		}
 	}
 
 	public void ApplyingDamageDumb(int d, UnityScript.Lang.Array shooterNames)
 	{
-		string arg = Game.inst.StringBuilder(shooterNames);
+		string names = Game.inst.StringBuilder(shooterNames);
 		if (networkView)
 		{
-			networkView.RPC("ApplyDamage", RPCMode.All, d, arg);
+			networkView.RPC("ApplyDamage", RPCMode.All, d, names);
 		}
 	}
 
@@ -92,12 +92,11 @@ public class CPUDamageControl : MonoBehaviour
 	[RPC]
 	public void ApplyDamage(int d, string shooterNames)
 	{
-		CPUDamageControl self = this;
 		UnityScript.Lang.Array names = (UnityScript.Lang.Array)shooterNames.ToString().Split(",".ToCharArray());
 		armour -= d;
 		if (armour > 0)
 		{
-			if ((bool)networkView)
+			if (networkView)
 			{
 				networkView.RPC("ChangeDamageTextures", RPCMode.All);
 			}
@@ -110,9 +109,9 @@ public class CPUDamageControl : MonoBehaviour
 			{
 				brain.SendDropShip();
 			}
-			self.PlaySFX("bigExplosion");
-			self.PlaySFXDelayed("enemyDead");
-			self.StartSmoke(transform.position, transform.rotation);
+			PlaySFX("bigExplosion");
+			PlaySFXDelayed("enemyDead");
+			StartSmoke(transform.position, transform.rotation);
 			Game.inst.cpuTargetStateTracker[transform.root.name] = 0;
 			Game.inst.IveBeenKilled(names, brain.myWorth, 0, transform.root.name);
 			Network.Destroy(gameObject);
@@ -173,10 +172,9 @@ public class CPUDamageControl : MonoBehaviour
 	[RPC]
 	public void ChangeDamageTextures()
 	{
-		CPUDamageControl self = this;
 		if (!(armour < 50) && !(armour > 90))
 		{
-			self.ChangeTurretTextures(useTheseColMaps[1]);
+			ChangeTurretTextures(useTheseColMaps[1]);
 		}
 		else if (!(armour < 10) && !(armour > 49))
 		{
@@ -188,7 +186,7 @@ public class CPUDamageControl : MonoBehaviour
 				}
 				nowOnFire = true;
 			}
-			self.ChangeTurretTextures(useTheseColMaps[2]);
+			ChangeTurretTextures(useTheseColMaps[2]);
 		}
 	}
 

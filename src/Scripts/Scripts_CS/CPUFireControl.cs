@@ -23,7 +23,7 @@ public class CPUFireControl : MonoBehaviour
 
 	public void ShootNow(float mv, int which)
 	{
-		if ((bool)Game.inst.beginPlay)
+		if (Game.inst.beginPlay)
 		{
 			networkView.RPC("Fire", RPCMode.All, mv, which);
 		}
@@ -32,9 +32,8 @@ public class CPUFireControl : MonoBehaviour
 	[RPC]
 	public void Fire(float mv, int which)
 	{
-		CPUFireControl self = this;
 		Rigidbody shell = null;
-		self.MuzzleBlast();
+		MuzzleBlast();
 		if (which == 1)
 		{
 			shell = (Rigidbody)UnityEngine.Object.Instantiate(projectile, transform.position, transform.rotation);
