@@ -50,8 +50,8 @@ public class NeutralsProjectileAI : MonoBehaviour
 		{
 			infoPack.Add(turret);
 			infoPack.Add(damage);
-			collision.rigidbody.AddForceAtPosition((float)power * direction, contact.point);
-			collision.rigidbody.AddExplosionForce((float)power, contact.point, radius, 3.0f);
+			collision.rigidbody.AddForceAtPosition(power * direction, contact.point);
+			collision.rigidbody.AddExplosionForce(power, contact.point, radius, 3.0f);
 			UnityScript.Lang.UnityRuntimeServices.Invoke(collision.gameObject, "SendMessage", new object[] { "ApplyDamage", infoPack, SendMessageOptions.DontRequireReceiver }, typeof(MonoBehaviour));
 		}
 		destroyMe = true;
