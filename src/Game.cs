@@ -280,13 +280,13 @@ public class Game : MonoBehaviour
 				PlayerDamageControl playerDamage = turret.GetComponent<PlayerDamageControl>();
 				if (playerDamage)
 				{
-					armour = (int)playerDamage.armour;
+					armour = playerDamage.armour;
 				}
 				else
 				{
 					CPUDamageControl cpuDamage = turret.GetComponent<CPUDamageControl>();
 					if (cpuDamage)
-						armour = (int)cpuDamage.armour;
+						armour = cpuDamage.armour;
 				}
 
 				string paddedName;
@@ -304,10 +304,10 @@ public class Game : MonoBehaviour
 		}
 	}
 
-	public string padSpace(int num)
+	public string padSpace(int count)
 	{
 		string spaces = "";
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 			spaces += " ";
 		return spaces;
 	}
