@@ -201,8 +201,8 @@ using UnityEngine;
 		if ((Game.inst.isLAN == false) || (Game.inst.isClaytons == false)) MasterServer.RequestHostList(networkLogic.gameIDName);
 		
 		// Setup full window box placement
-		if (Screen.width < 800) fullWindow = new Rect(((float)Screen.width * 0.5f) - 266, ((float)Screen.height * 0.5f) - 236, 512, 512);
-		else fullWindow = new Rect(((float)Screen.width * 0.5f) - 380, ((float)Screen.height * 0.5f) - 256, 512, 512);
+		if (Screen.width < 800) fullWindow = new Rect((Screen.width * 0.5f) - 266, (Screen.height * 0.5f) - 236, 512, 512);
+		else fullWindow = new Rect((Screen.width * 0.5f) - 380, (Screen.height * 0.5f) - 256, 512, 512);
 		SetupOpponentsArray(); // workout what opponents to display first
 	}
 	
@@ -632,7 +632,7 @@ using UnityEngine;
      GUI.BeginGroup (arenaSetupRect4);
      string pipe = null;
      int key = 0;
-	 int num = 0;
+	 int maxAllowed = 0;
      GUI.Label(slotHLabelRect, "Human", "labelmed");
 	 GUI.Label(slotCLabelRect, "CPU", "labelmed");
 	 if (GUI.Button(slotHAddRect, new GUIContent("+", "Add a human opponent to the game"))) {
@@ -645,10 +645,10 @@ using UnityEngine;
 		 	  slotUsed[(int)slotsEmpty[(slotsEmpty.Count - 1)]] = "2";
 		 	  slotsEmpty.RemoveAt((slotsEmpty.Count - 1));
 		 	 }
-		   num = maxSlots -  Game.inst.pprefsCPUOpponents; // setup what the max num players will be
+		   maxAllowed = maxSlots -  Game.inst.pprefsCPUOpponents; // setup what the max num players will be
 		   Game.inst.pprefsNumberPlayers = Game.inst.pprefsNumberPlayers + 1;
 		   slotsUsed = slotsUsed + 1;
-	 	  Game.inst.pprefsNumberPlayers = Mathf.Clamp((int)Game.inst.pprefsNumberPlayers, 0, (int)num); // keep to reasonable values
+	 	  Game.inst.pprefsNumberPlayers = Mathf.Clamp(Game.inst.pprefsNumberPlayers, 0, maxAllowed); // keep to reasonable values
 		}
     	PlayerPrefs.SetInt("pprefsNumberPlayers", Game.inst.pprefsNumberPlayers);
 		}
@@ -678,10 +678,10 @@ using UnityEngine;
 		 	  slotUsed[(int)slotsEmpty[(slotsEmpty.Count - 1)]] = "1"; // we have a hole case where we've removed a Human or Cpu player from a GUI Slot roll
 		 	  slotsEmpty.RemoveAt((slotsEmpty.Count - 1));
 		 	 }
-		   num = maxSlots -  Game.inst.pprefsNumberPlayers; // setup what the max num players will be
+		   maxAllowed = maxSlots -  Game.inst.pprefsNumberPlayers; // setup what the max num players will be
 		   Game.inst.pprefsCPUOpponents = Game.inst.pprefsCPUOpponents + 1;
 		   slotsUsed = slotsUsed + 1;
-	 	  Game.inst.pprefsCPUOpponents = Mathf.Clamp((int)Game.inst.pprefsCPUOpponents, 0, (int)num); // keep to reasonable values
+	 	  Game.inst.pprefsCPUOpponents = Mathf.Clamp(Game.inst.pprefsCPUOpponents, 0, maxAllowed); // keep to reasonable values
 		}
     	PlayerPrefs.SetInt("pprefsCPUOpponents", Game.inst.pprefsCPUOpponents);
 	 }
