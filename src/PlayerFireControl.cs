@@ -54,7 +54,7 @@ public class PlayerFireControl : MonoBehaviour
 
     public virtual void ShootProjectileNow(int megaBlast, float mv)
     {
-        if ((bool)networkView)
+        if (networkView)
         {
             networkView.RPC("Fire", RPCMode.All, megaBlast, mv);
         }
@@ -81,9 +81,9 @@ public class PlayerFireControl : MonoBehaviour
 
         for (int i = 0, ignoreMeCount = ignoreMe.Length; i < ignoreMeCount; i++)
         {
-            var j = ignoreMe[i];
+            var ignored = ignoreMe[i];
             Physics.IgnoreCollision((Collider)
-                        RuntimeServices.Coerce(instantiatedProjectile.collider, typeof(Collider)), j);
+                        RuntimeServices.Coerce(instantiatedProjectile.collider, typeof(Collider)), ignored);
         }
 
         instantiatedProjectile.velocity = transform.TransformDirection(new Vector3(x: 0, y: 0, z: mv));
@@ -94,9 +94,9 @@ public class PlayerFireControl : MonoBehaviour
 
             pLogic = ((GenericProjectileLogic)instantiatedProjectile.gameObject.GetComponent(typeof(GenericProjectileLogic)));
 
-            if ((bool)pLogic)
+            if (pLogic)
             {
-                if ((bool)panoCamBrains)
+                if (panoCamBrains)
                 {
                     if (Game.inst.pprefsMainCamFollow)
                     {
@@ -142,9 +142,9 @@ public class PlayerFireControl : MonoBehaviour
 
         for (int i = 0, ignoreMeCount = ignoreMe.Length; i < ignoreMeCount; i++)
         {
-            var j = ignoreMe[i];
+            var ignored = ignoreMe[i];
             Physics.IgnoreCollision((Collider)
-                        RuntimeServices.Coerce(instantiatedMissile.collider, typeof(Collider)), j);
+                        RuntimeServices.Coerce(instantiatedMissile.collider, typeof(Collider)), ignored);
         }
 
         instantiatedMissile.velocity = transform.TransformDirection(new Vector3(x: 0, y: 0, z: mv * 0.85f));
@@ -155,9 +155,9 @@ public class PlayerFireControl : MonoBehaviour
 
             missileLogic = ((HomingMissileLogic)instantiatedMissile.gameObject.GetComponent(typeof(HomingMissileLogic)));
 
-            if ((bool)missileLogic)
+            if (missileLogic)
             {
-                if ((bool)panoCamBrains)
+                if (panoCamBrains)
                 {
                     if (Game.inst.pprefsMainCamFollow)
                     {
@@ -176,7 +176,7 @@ public class PlayerFireControl : MonoBehaviour
                 missileLogic.shooterNames[0] = Game.igID;
                 missileLogic.shooterNames[1] = Game.inst.pprefsUserName;
 
-                if ((bool)targetToKill)
+                if (targetToKill)
                 {
                     missileLogic.targetToKill = targetToKill;
                     missileLogic.painted = true;
@@ -189,12 +189,12 @@ public class PlayerFireControl : MonoBehaviour
 
     public virtual void MuzzleBlast()
     {
-        if ((bool)audio && Game.inst.pbsCanSFX)
+        if (audio && Game.inst.pbsCanSFX)
         {
             audio.Play();
         }
 
-        if ((bool)muzzleBlast)
+        if (muzzleBlast)
         {
             Instantiate(muzzleBlast, transform.position, transform.rotation);
         }
@@ -203,7 +203,7 @@ public class PlayerFireControl : MonoBehaviour
     [RPC]
     public virtual void SelfDestruct()
     {
-        if ((bool)pLogic)
+        if (pLogic)
         {
             pLogic.SelfDestruct();
         }
@@ -228,7 +228,7 @@ public class PlayerFireControl : MonoBehaviour
     [RPC]
     public virtual void SetProjectileNudge(Vector3 amt)
     {
-        if ((bool)instantiatedProjectile)
+        if (instantiatedProjectile)
         {
             instantiatedProjectile.velocity = instantiatedProjectile.velocity + amt;
         }
