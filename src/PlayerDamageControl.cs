@@ -29,7 +29,7 @@ public class PlayerDamageControl : MonoBehaviour
     public virtual void ApplyingDamage(int d, global::UnityScript.Lang.Array shooterNames, bool directHit)
     {
         string name = Game.inst.StringBuilder(shooterNames);
-        if ((bool)networkView)
+        if (networkView)
         {
             networkView.RPC("ApplyDamage", RPCMode.All, d, name, directHit);
         }
@@ -38,7 +38,7 @@ public class PlayerDamageControl : MonoBehaviour
     public virtual void ApplyingDamageDumb(int d, global::UnityScript.Lang.Array shooterNames)
     {
         string name = Game.inst.StringBuilder(shooterNames);
-        if ((bool)networkView)
+        if (networkView)
         {
             networkView.RPC("ApplyDamage", RPCMode.All, d, name, true);
         }
@@ -58,7 +58,7 @@ public class PlayerDamageControl : MonoBehaviour
 
         if (armour > 100) armour = 100;
 
-        if ((bool)networkView)
+        if (networkView)
         {
             networkView.RPC("SetArmour", RPCMode.All, armour);
         }
@@ -82,7 +82,7 @@ public class PlayerDamageControl : MonoBehaviour
                 brain.myKiller = shooterArray;
                 brain.StartCoroutine_Auto(brain.CheckMyDamage());
 
-                if ((bool)networkView)
+                if (networkView)
                 {
                     networkView.RPC("CreateSmoke", RPCMode.All, transform.position, transform.rotation);
                 }
@@ -114,7 +114,7 @@ public class PlayerDamageControl : MonoBehaviour
     [RPC]
     public virtual void CreateSmoke(Vector3 pos, Quaternion rot)
     {
-        if (Game.inst.pbsSmokeAndFire && (bool)smoke)
+        if (Game.inst.pbsSmokeAndFire && smoke)
         {
             Instantiate(smoke, pos, rot);
         }
