@@ -14,19 +14,19 @@ public class DropShipCommandLogic : MonoBehaviour
 	
 	public DropShipCommandLogic()
 	{
-		yOffset = (int)100;
+		yOffset = 100;
 	}
 	
 	public  virtual void Awake()
 	{
-		dropCount = (int)Game.inst.numCPUsSpawn;
-		startPositions = (GameObject[])GameObject.FindGameObjectsWithTag("bomberWP");
+		dropCount = Game.inst.numCPUsSpawn;
+		startPositions = GameObject.FindGameObjectsWithTag("bomberWP");
 	}
 	
 	public  virtual void PlanNewDropShipRun(Vector3 v)
 	{
-		dropTo = (Vector3)v;
-		flyTo = (Vector3)new Vector3(dropTo.x, dropTo.y + yOffset, dropTo.z);
+		dropTo = v;
+		flyTo = new Vector3(dropTo.x, dropTo.y + yOffset, dropTo.z);
 		StartCoroutine(DropShipRun(flyTo, startPositions[RuntimeServices.NormalizeArrayIndex(startPositions, UnityEngine.Random.Range(0, startPositions.Length))].transform));
 	}
 	
@@ -35,16 +35,16 @@ public class DropShipCommandLogic : MonoBehaviour
 		if ( dropCount > 0 )
 		{
 			int rando = Random.Range(10, 25);
-			yield return new WaitForSeconds((int)rando);
+			yield return new WaitForSeconds(rando);
 			if ( Game.inst.beginPlay )
 			{
-				Transform bomber = (Transform)null;
+				Transform bomber = null;
 				bomber = (Transform)Network.Instantiate(dropship, startPos.position, startPos.rotation, 0);
 				DropShipLogic dropShip = (DropShipLogic)bomber.GetComponent(typeof(DropShipLogic));
-				if ( (bool)dropShip )
+				if ( dropShip )
 				{
-					dropShip.flyTo = (Vector3)ft;
-					dropShip.yOffset = (int)yOffset;
+					dropShip.flyTo = ft;
+					dropShip.yOffset = yOffset;
 				}
 				dropCount--;
 			}

@@ -27,13 +27,13 @@ public class DropShipLogic : MonoBehaviour
 	
 	public  virtual IEnumerator Start()
 	{
-		if ( (bool)audio && Game.inst.pbsCanSFX ) audio.Play();
+		if ( audio && Game.inst.pbsCanSFX ) audio.Play();
 		while( Vector3.Distance(flyTo, transform.position) > 0.07f )
 		{
 			transform.position = Vector3.Lerp(transform.position, flyTo, Time.deltaTime * 1);
-			yield return (Coroutine)null;
+			yield return null;
 		}
-		dropFrom = (Vector3)transform.position;
+		dropFrom = transform.position;
 		yield return StartCoroutine(GetDropTo());
 		StartCoroutine(Drop());
 		yield break;
@@ -41,8 +41,8 @@ public class DropShipLogic : MonoBehaviour
 	
 	public  virtual IEnumerator Drop()
 	{
-		float descendSpeed = (float)0.001f;
-		sp = (Transform)transform.Find("Sphere");
+		float descendSpeed = 0.001f;
+		sp = transform.Find("Sphere");
 		yield return new WaitForSeconds(Random.Range(2, 6));
 		while( Vector3.Distance(dropTo, transform.position) > dropshipGroundOffset )
 		{
@@ -123,7 +123,7 @@ public class DropShipLogic : MonoBehaviour
 				}
 			}
 		}
-		way = (Vector3)new Vector3(dropFrom.x + xo, dropFrom.y, dropFrom.z + zo);
+		way = new Vector3(dropFrom.x + xo, dropFrom.y, dropFrom.z + zo);
 		while( !foundOne )
 		{
 			yield return null;
@@ -163,15 +163,15 @@ public class DropShipLogic : MonoBehaviour
 						yy += 2;
 					}
 				}
-				way = (Vector3)new Vector3(dropFrom.x + b, dropFrom.y, dropFrom.z + yy);
+				way = new Vector3(dropFrom.x + b, dropFrom.y, dropFrom.z + yy);
 			}
 		}
-		dropTo = (Vector3)hit.point;
+		dropTo = hit.point;
 		if ( dropTo == Vector3.zero )
 		{
-			Vector3 tmp = (Vector3)dropFrom;
+			Vector3 tmp = dropFrom;
 			tmp.y = tmp.y - yOffset;
-			dropTo = (Vector3)tmp;
+			dropTo = tmp;
 		}
 		yield break;
 	}

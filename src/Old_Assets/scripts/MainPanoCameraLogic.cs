@@ -38,27 +38,27 @@ public class MainPanoCameraLogic : MonoBehaviour
 	{
 		following = false;
 		sharpness = 10f;
-		flytime = (float)0f;
+		flytime = 0f;
 		pauseDelay = 0.8f;
 		startingWobbleDistance = 0.8f;
 		distanceDecrease = 0.5f;
-		wobbleSpeed = (float)55;
-		numberOfWobbles = (int)3;
+		wobbleSpeed = 55f;
+		numberOfWobbles = 3;
 		tiltAmplifier = 1.8f;
 		isHit = false;
-		hitTime = (float)0;
-		tiltHitTime = (float)0;
-		originalPosition = (float)0;
-		originalTilt = (float)0;
-		wobbleDistance = (float)0;
-		wobbleNumber = (int)0;
+		hitTime = 0f;
+		tiltHitTime = 0f;
+		originalPosition = 0f;
+		originalTilt = 0f;
+		wobbleDistance = 0f;
+		wobbleNumber = 0;
 	}
 	
 	public  virtual void FixedUpdate()
 	{
 		if ( !Game.inst.animateCamera )
 		{
-			if ( (bool)trackingPosition )
+			if ( trackingPosition )
 			{
 				transform.position = trackingPosition.position;
 				transform.rotation = trackingPosition.rotation;
@@ -68,7 +68,7 @@ public class MainPanoCameraLogic : MonoBehaviour
 		{
 			if ( Game.inst.missileCamFollow )
 			{
-				if ( (bool)trackingPosition )
+				if ( trackingPosition )
 				{
 					transform.Translate((trackingPosition.position - startPos.position) * trackSpeed * Time.deltaTime);
 					transform.rotation = Quaternion.Lerp(startPos.rotation, trackingPosition.rotation, Time.deltaTime * trackSpeed);
@@ -80,7 +80,7 @@ public class MainPanoCameraLogic : MonoBehaviour
 			}
 			else
 			{
-				if ( (bool)trackingPosition )
+				if ( trackingPosition )
 				{
 					transform.Translate((trackingPosition.position - startPos.position) * trackSpeed * Time.deltaTime);
 					transform.rotation = Quaternion.Lerp(startPos.rotation, trackingPosition.rotation, Time.deltaTime * trackSpeed);
@@ -120,9 +120,9 @@ public class MainPanoCameraLogic : MonoBehaviour
 	
 	public  virtual void StartAnimatedCameraMove(Transform finishSpot)
 	{
-		trackSpeed = (float)2f;
+		trackSpeed = 2f;
 		lastTrackingPosition = trackingPosition;
-		startPos = (Transform)transform;
+		startPos = transform;
 		trackingPosition = finishSpot;
 	}
 	
@@ -130,44 +130,44 @@ public class MainPanoCameraLogic : MonoBehaviour
 	{
 		isHit = false;
 		myTurretsBrain.camAtBarrel = false;
-		trackSpeed = (float)10f;
+		trackSpeed = 10f;
 		lastTrackingPosition = trackingPosition;
 		yield return new WaitForSeconds(0.2f);
 		if ( pos )
 		{
-			localPos = (Vector3)pos.transform.InverseTransformPoint(transform.position);
+			localPos = pos.transform.InverseTransformPoint(transform.position);
 			trackingPosition = pos;
-			startPos = (Transform)transform;
+			startPos = transform;
 		}
 		yield break;
 	}
 	
 	public  virtual void StartSideCamFollow(Transform pos)
 	{
-		sideCamLogic.StartAnimatedCameraMove((float)10f, pos);
+		sideCamLogic.StartAnimatedCameraMove(10f, pos);
 	}
 	
 	public  virtual void StoreDeadTurretPos(Transform pos)
 	{
-		noTurretPos = (Vector3)pos.position;
-		noTurretRot = (Quaternion)pos.rotation;
+		noTurretPos = pos.position;
+		noTurretRot = pos.rotation;
 	}
 	
 	public  virtual IEnumerator ReturnToTurretPos()
 	{
-		trackSpeed = (float)2f;
+		trackSpeed = 2f;
 		if ( Game.inst.pprefsShowHit && !Game.inst.selfDestructShell )
 		{
-			yield return new WaitForSeconds((float)pauseDelay);
+			yield return new WaitForSeconds(pauseDelay);
 		}
 		if ( Game.inst.selfDestructShell )
 		{
 			Game.inst.selfDestructShell = false;
 		}
-		if ( (bool)myTurretsBrain )
+		if ( myTurretsBrain )
 		{
 			myTurretsBrain.ResetInCameraGfx();
-			trackingPosition = (Transform)lastTrackingPosition;
+			trackingPosition = lastTrackingPosition;
 			myTurretsBrain.SetShite();
 			myTurretsBrain.camAtBarrel = true;
 		}
@@ -178,34 +178,34 @@ public class MainPanoCameraLogic : MonoBehaviour
 	public  virtual void SetHit()
 	{
 		isHit = true;
-		hitTime = (float)Time.time;
+		hitTime = Time.time;
 		tiltHitTime = (float)Time.time;
-		originalPosition = (float)transform.localPosition.y;
-		originalTilt = (float)transform.eulerAngles.z;
-		wobbleNumber = (int)numberOfWobbles;
-		wobbleDistance = (float)startingWobbleDistance;
+		originalPosition = transform.localPosition.y;
+		originalTilt = transform.eulerAngles.z;
+		wobbleNumber = numberOfWobbles;
+		wobbleDistance = startingWobbleDistance;
 	}
 	
 	public  virtual void SetSideCamPos(Transform pos)
 	{
-		sideCam.transform.position = (Vector3)pos.position;
+		sideCam.transform.position = pos.position;
 	}
 	
 	public  virtual IEnumerator SetOverviewCam()
 	{
-		trackingPosition = (Transform)overviewCam;
+		trackingPosition = overviewCam;
 		Game.inst.animateCamera = true;
 		camera.enabled = true;
-		if ( (bool)sideCam )
+		if ( sideCam )
 		{
 			Destroy(sideCam.gameObject);
 		}
 		GameObject smudge = GameObject.FindWithTag("cameraSmudge");
 		smudge.guiTexture.enabled = false;
-		yield return new WaitForSeconds((int)5);
+		yield return new WaitForSeconds(5);
 		gameObject.AddComponent(typeof(MouseOrbit));
 		MouseOrbit cameraMouseOrbit = (MouseOrbit)gameObject.GetComponent(typeof(MouseOrbit));
-		cameraMouseOrbit.target = (Transform)overviewCam;
+		cameraMouseOrbit.target = overviewCam;
 		Destroy(this);
 		yield break;
 	}

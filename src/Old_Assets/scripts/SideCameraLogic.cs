@@ -17,7 +17,7 @@ public class SideCameraLogic : MonoBehaviour
 	
 	public  virtual void FixedUpdate()
 	{
-		if ( (bool)trackingPosition && startFollow )
+		if ( trackingPosition && startFollow )
 		{
 			transform.Translate((trackingPosition.position - startPos.position) * trackSpeed * Time.deltaTime);
 			transform.rotation = Quaternion.Lerp(startPos.rotation, trackingPosition.rotation, Time.deltaTime * trackSpeed);
@@ -27,10 +27,10 @@ public class SideCameraLogic : MonoBehaviour
 	public  virtual void StartAnimatedCameraMove(float trackSpd, Transform p1)
 	{
 		camera.enabled = true;
-		trackSpeed = (float)trackSpd;
-		lastTrackingPosition = (Transform)transform;
-		startPos = (Transform)transform;
-		trackingPosition = (Transform)p1;
+		trackSpeed = trackSpd;
+		lastTrackingPosition = transform;
+		startPos = transform;
+		trackingPosition = p1;
 		startFollow = true;
 	}
 	
