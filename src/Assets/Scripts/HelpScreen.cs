@@ -11,22 +11,22 @@ public class HelpScreen : MonoBehaviour
 
     public void Awake()
     {
-        this.helpRect = new Rect((float) 0, (float) 0, (float) Screen.width, (float) Screen.height);
+        this.helpRect = new Rect(0f, 0f, Screen.width, Screen.height);
     }
 
     public void OnGUI()
     {
         GUI.BeginGroup(this.helpRect);
-        if (GUI.Button(new Rect((float) 0, this.helpRect.height - 30f, (float) 100, (float) 30), "Back"))
+        if (GUI.Button(new Rect(0f, this.helpRect.height - 30f, 100f, 30f), "Back"))
         {
             Application.LoadLevel("01MainMenu");
         }
-        if (GUI.Button(new Rect(this.helpRect.width * 0.5f + (float) 110, this.helpRect.height - 30f, (float) 100, (float) 30), "Next") && (this.whichHelp < (this.helpGfx.Length - 1)))
+        if (GUI.Button(new Rect(this.helpRect.width * 0.5f + 110f, this.helpRect.height - 30f, 100f, 30f), "Next") && (this.whichHelp < (this.helpGfx.Length - 1)))
         {
             this.whichHelp++;
             this.helpTex.texture = this.helpGfx[this.whichHelp];
         }
-        if (GUI.Button(new Rect((this.helpRect.width * 0.5f) - 10f, this.helpRect.height - 30f, (float) 100, (float) 30), "Previous") && (this.whichHelp > 0))
+        if (GUI.Button(new Rect((this.helpRect.width * 0.5f) - 10f, this.helpRect.height - 30f, 100f, 30f), "Previous") && (this.whichHelp > 0))
         {
             this.whichHelp--;
             this.helpTex.texture = this.helpGfx[this.whichHelp];

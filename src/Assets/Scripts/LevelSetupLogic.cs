@@ -76,13 +76,13 @@ public class LevelSetupLogic : MonoBehaviour
         }
         if (mode == 1)
         {
-            int num2 = UnityEngine.Random.Range(0, this.bonusWPs.Length);
-            this.wpSetup = (WPSetup) this.bonusWPs[num2].GetComponent(typeof(WPSetup));
+            int index = UnityEngine.Random.Range(0, this.bonusWPs.Length);
+            this.wpSetup = (WPSetup) this.bonusWPs[index].GetComponent(typeof(WPSetup));
             this.wpSetup.GenerateWaypointPosition();
-            transform = this.bonusWPs[num2].transform;
-            UnityScript.Lang.Array array2 = this.bonusWPs;
-            array2.RemoveAt(num2);
-            this.bonusWPs = (GameObject[]) array2.ToBuiltin(typeof(GameObject));
+            transform = this.bonusWPs[index].transform;
+            UnityScript.Lang.Array array = this.bonusWPs;
+            array.RemoveAt(index);
+            this.bonusWPs = (GameObject[]) array.ToBuiltin(typeof(GameObject));
             return transform;
         }
         this.wpSetup = (WPSetup) this.placementWPs[mode].GetComponent(typeof(WPSetup));
@@ -229,13 +229,13 @@ public class LevelSetupLogic : MonoBehaviour
         }
         windX = windStrength * 0.003f;
         windZ = windStrength * 0.003f;
-        int num4 = UnityEngine.Random.Range(1, 10);
-        int num5 = UnityEngine.Random.Range(1, 10);
-        if (num4 <= 5)
+        int xRoll = UnityEngine.Random.Range(1, 10);
+        int zRoll = UnityEngine.Random.Range(1, 10);
+        if (xRoll <= 5)
         {
             windX = Mathf.Abs(windX) * -1f;
         }
-        if (num5 > 5)
+        if (zRoll > 5)
         {
             windZ = Mathf.Abs(windZ) * -1f;
         }
