@@ -69,7 +69,7 @@ public class BombLogic : MonoBehaviour
                     this.explosionDamage = 40f;
                 }
                 Collider[] hitColliders = Physics.OverlapSphere((Vector3)point, this.explosionRadius);
-                for (int i = 0; i < hitColliders.Length; i = i + 1)
+                for (int i = 0; i < hitColliders.Length; i++)
                 {
                     this.meTag = hitColliders[i].transform.tag;
                     if ((this.meTag == "Player" || this.meTag == "CPU" || this.meTag == "Me"))

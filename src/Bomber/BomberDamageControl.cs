@@ -48,7 +48,7 @@ public class BomberDamageControl : MonoBehaviour
 
     public void ApplyingDamage(int d, UnityScript.Lang.Array shooterNames, bool directHit)
     {
-        if ((bool)this.networkView)
+        if (this.networkView)
         {
             this.networkView.RPC("ApplyDamage", RPCMode.All, new object[0]);
         }
@@ -56,7 +56,7 @@ public class BomberDamageControl : MonoBehaviour
 
     public void ApplyingDamageDumb(int d, UnityScript.Lang.Array shooterNames)
     {
-        if ((bool)this.networkView)
+        if (this.networkView)
         {
             this.networkView.RPC("ApplyDamage", RPCMode.All, new object[0]);
         }
@@ -67,7 +67,7 @@ public class BomberDamageControl : MonoBehaviour
     {
         if (this.networkView.isMine)
         {
-            if ((bool)this.networkView)
+            if (this.networkView)
             {
                 this.networkView.RPC("CreateExplosion", RPCMode.All, new object[]
                 {
@@ -75,7 +75,7 @@ public class BomberDamageControl : MonoBehaviour
                     this.transform.rotation
                 });
             }
-            if ((bool)this.brains)
+            if (this.brains)
             {
                 this.brains.DestroyThisBomberNow();
             }
@@ -85,7 +85,7 @@ public class BomberDamageControl : MonoBehaviour
     [RPC]
     public void CreateExplosion(Vector3 pos, Quaternion rot)
     {
-        if ((bool)this.explosion)
+        if (this.explosion)
         {
             if (Game.inst.pbsSmokeAndFire) UnityEngine.Object.Instantiate(this.explosion, pos, rot);
             Collider[] hitColliders = Physics.OverlapSphere(pos, this.explosionRadius);
@@ -112,7 +112,7 @@ public class BomberDamageControl : MonoBehaviour
             {
                 this.explosionDamage = 60f;
             }
-            for (int i = 0; i < hitColliders.Length; i = i + 1)
+            for (int i = 0; i < hitColliders.Length; i++)
             {
                 this.meTag = hitColliders[i].transform.tag;
                 if ((this.meTag == "Player" || this.meTag == "CPU" || this.meTag == "Me"))
@@ -125,7 +125,7 @@ public class BomberDamageControl : MonoBehaviour
                     if ((this.meTag == "Player" || this.meTag == "Me"))
                     {
                         this.enemyArmourer = (PlayerDamageControl)hitColliders[i].gameObject.GetComponent(typeof(PlayerDamageControl));
-                        if ((bool)this.enemyArmourer)
+                        if (this.enemyArmourer)
                         {
                             this.enemyArmourer.ApplyingDamageDumb((int)Mathf.Round(this.hitPoints), this.myNames);
                         }
@@ -133,7 +133,7 @@ public class BomberDamageControl : MonoBehaviour
                     else if (this.meTag == "CPU")
                     {
                         this.enemyArmourerCPU = (CPUDamageControl)hitColliders[i].gameObject.GetComponent(typeof(CPUDamageControl));
-                        if ((bool)this.enemyArmourerCPU)
+                        if (this.enemyArmourerCPU)
                         {
                             this.enemyArmourerCPU.ApplyingDamageDumb((int)Mathf.Round(this.hitPoints), this.myNames);
                         }

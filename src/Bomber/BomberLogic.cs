@@ -119,7 +119,7 @@ public class BomberLogic : MonoBehaviour
 
     public void DestroyThisBomberNow()
     {
-        if ((bool)this.bomberCommand)
+        if (this.bomberCommand)
         {
             this.bomberCommand.PlanNewBomberMission(2);
         }

@@ -16,7 +16,7 @@ public class DestroyBunker : MonoBehaviour
 
     public void ApplyingDamage(int damage, UnityScript.Lang.Array kn, bool directHit)
     {
-        if ((bool)brain)
+        if (brain)
         {
             brain.BeenHit();
         }

@@ -163,7 +163,7 @@ public class CPUDamageControl : MonoBehaviour
 	[RPC]
 	public void CreateSmoke(Vector3 pos, Quaternion rot)
 	{
-		if (Game.inst.pbsSmokeAndFire && (bool)smoke)
+		if (Game.inst.pbsSmokeAndFire && smoke)
 		{
 			UnityEngine.Object.Instantiate(smoke, pos, rot);
 		}
@@ -178,9 +178,9 @@ public class CPUDamageControl : MonoBehaviour
 		}
 		else if (!(armour < 10) && !(armour > 49))
 		{
-			if (!nowOnFire && (bool)firePt)
+			if (!nowOnFire && firePt)
 			{
-				if (Game.inst.pbsSmokeAndFire && (bool)onFire)
+				if (Game.inst.pbsSmokeAndFire && onFire)
 				{
 					UnityEngine.Object.Instantiate(onFire, firePt.position, firePt.rotation);
 				}

@@ -50,7 +50,7 @@ public class CPUFireControl : MonoBehaviour
 		if (brains.networkView.isMine)
 		{
 			logic = (GenericProjectileLogic)shell.gameObject.GetComponent(typeof(GenericProjectileLogic));
-			if ((bool)logic)
+			if (logic)
 			{
 				logic.brains = null;
 				logic.brainsCPU = brains;
@@ -67,11 +67,11 @@ public class CPUFireControl : MonoBehaviour
 
 	public void MuzzleBlast()
 	{
-		if ((bool)audio && Game.inst.pbsCanSFX)
+		if (audio && Game.inst.pbsCanSFX)
 		{
 			audio.Play();
 		}
-		if ((bool)muzzleBlast)
+		if (muzzleBlast)
 		{
 			UnityEngine.Object.Instantiate(muzzleBlast, transform.position, transform.rotation);
 		}

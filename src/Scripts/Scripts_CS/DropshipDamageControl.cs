@@ -65,7 +65,7 @@ public class DropshipDamageControl : MonoBehaviour
 		{
 			networkView.RPC("CreateExplosion", RPCMode.All, transform.position, transform.rotation);
 		}
-		if ((bool)brains)
+		if (brains)
 		{
 			brains.DestroyThisDropshipNow();
 		}
@@ -120,14 +120,14 @@ public class DropshipDamageControl : MonoBehaviour
 			case "Player":
 			case "Me":
 				enemyArmourer = (PlayerDamageControl)targets[i].gameObject.GetComponent(typeof(PlayerDamageControl));
-				if ((bool)enemyArmourer)
+				if (enemyArmourer)
 				{
 					enemyArmourer.ApplyingDamageDumb((int)Mathf.Round(hitPoints), myNames);
 				}
 				break;
 			case "CPU":
 				enemyArmourerCPU = (CPUDamageControl)targets[i].gameObject.GetComponent(typeof(CPUDamageControl));
-				if ((bool)enemyArmourerCPU)
+				if (enemyArmourerCPU)
 				{
 					enemyArmourerCPU.ApplyingDamageDumb((int)Mathf.Round(hitPoints), myNames);
 				}

@@ -97,14 +97,14 @@ public class ExplosionLogic : MonoBehaviour
 				case "Player":
 				case "Me":
 					enemyArmourer = (PlayerDamageControl)targets[i].gameObject.GetComponent(typeof(PlayerDamageControl));
-					if ((bool)enemyArmourer)
+					if (enemyArmourer)
 					{
 						enemyArmourer.ApplyingDamageDumb((int)Mathf.Round(hitPoints), myNames);
 					}
 					break;
 				case "CPU":
 					enemyArmourerCPU = (CPUDamageControl)targets[i].gameObject.GetComponent(typeof(CPUDamageControl));
-					if ((bool)enemyArmourerCPU)
+					if (enemyArmourerCPU)
 					{
 						enemyArmourerCPU.ApplyingDamageDumb((int)Mathf.Round(hitPoints), myNames);
 					}
