@@ -179,7 +179,7 @@ public class MainPanoCameraLogic : MonoBehaviour
 	{
 		isHit = true;
 		hitTime = Time.time;
-		tiltHitTime = (float)Time.time;
+		tiltHitTime = Time.time;
 		originalPosition = transform.localPosition.y;
 		originalTilt = transform.eulerAngles.z;
 		wobbleNumber = numberOfWobbles;
